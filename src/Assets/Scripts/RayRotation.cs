@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RayRotation : MonoBehaviour {
+	
+	Transform t;
+	
+	void Start () {
+		t = transform;
+	}
+	
+	void Update () {
+		t.Rotate(t.forward, -30 * Time.deltaTime, Space.Self);
+	}
+}

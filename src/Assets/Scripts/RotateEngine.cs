@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RotateEngine : MonoBehaviour {
+	
+	public float speed;
+	
+	void Start () {
+		
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class AIManager : BaseKart
+{
+
+	void Start()
+	{
+	
+	}
+
+	void Update()
+	{
+	
+	}
+}
