@@ -1,0 +1,150 @@
+// The host's part of the Unity player: it registers the scene builders, loads the first scene, steps the frames
+// and carries the typed commands to the engine stand-in. Program.cs reads them from standard input; the tests
+// call Execute directly.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class Host
+{
+	public Host(string dataDir = null, string device = null)
+	{
+		Engine.Reset();
+		Services.Reset();
+		ResetStatics();
+		if (dataDir != null) Application.dataPath = System.IO.Path.GetFullPath(dataDir);
+		if (device != null) SystemInfo.deviceModel = device;
+		foreach (var pair in Scenes.Builders) Engine.RegisterScene(pair.Key, pair.Value);
+		foreach (var pair in Scenes.ExecutionOrder) Engine.executionOrder[pair.Key] = pair.Value;
+	}
+
+	// A new run starts as a new process would: the game's static fields are set anew.
+	static void ResetStatics()
+	{
+		var game = typeof(Loader).Assembly;
+		var types = game.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
+		types.AddRange(game.GetTypes().SelectMany(t => Bases(t)).Where(t => t.IsGenericType && !t.ContainsGenericParameters && t.Assembly == game).Distinct());
+		foreach (var type in types)
+		{
+			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+			type.TypeInitializer?.Invoke(null, null);
+		}
+	}
+
+	static IEnumerable<Type> Bases(Type t)
+	{
+		for (var b = t.BaseType; b != null; b = b.BaseType) yield return b;
+	}
+
+	public bool Quit { get { return Engine.quit; } }
+	public string Scene { get { return Application.loadedLevelName; } }
+
+	public void Load(string scene) { Engine.LoadNow(scene); }
+
+	public void Frames(int count)
+	{
+		for (var i = 0; i < count && !Engine.quit; i++) Engine.Step();
+	}
+
+	// One typed command; answers what the player prints for it.
+	public string Execute(string line)
+	{
+		var words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return "";
+		try
+		{
+			switch (words[0])
+			{
+				case "frames": Frames(int.Parse(words[1])); return "";
+				case "seconds": Frames((int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / Time.frameSeconds)); return "";
+				case "click": return Click(Rest(line, 1));
+				case "slider": return Slide(string.Join(" ", words.Skip(1).Take(words.Length - 2)), float.Parse(words.Last(), CultureInfo.InvariantCulture));
+				case "key": Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words[2] == "down"); return "";
+				case "touch": Touch(words[1]); return "";
+				case "tap":
+					GUI.tap = new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+					Frames(1);
+					return "";
+				case "show": return Show();
+				case "quit": Engine.Quit(); return "";
+			}
+			return "error: unknown command " + words[0];
+		}
+		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+		{
+			return "error: " + line.Trim() + ": " + e.Message;
+		}
+	}
+
+	static string Rest(string line, int skip)
+	{
+		var rest = line.Trim();
+		for (var i = 0; i < skip; i++) rest = rest.Substring(rest.IndexOf(' ') + 1).TrimStart();
+		return rest;
+	}
+
+	void Touch(string where)
+	{
+		var left = new Vector2(Screen.width / 4f, Screen.height / 2f);
+		var right = new Vector2(Screen.width * 3 / 4f, Screen.height / 2f);
+		var fingers = new List<Vector2>();
+		if (where == "left" || where == "both") fingers.Add(left);
+		if (where == "right" || where == "both") fingers.Add(right);
+		if (fingers.Count == 0 && where != "none") throw new ArgumentException("touch left|right|both|none");
+		Input.SetFingers(fingers);
+	}
+
+	public static GameObject Find(string path)
+	{
+		return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && Path(g.transform) == path);
+	}
+
+	public static string Path(Transform t)
+	{
+		return t.parent == null ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name;
+	}
+
+	string Click(string path)
+	{
+		var go = Find(path);
+		if (go == null) return "error: nothing active at " + path;
+		return UIEvents.Click(go) == null ? "error: nothing to click at " + path : "";
+	}
+
+	string Slide(string path, float value)
+	{
+		var slider = Find(path)?.GetComponent<Slider>();
+		if (slider == null) return "error: no slider at " + path;
+		slider.value = value;
+		return "";
+	}
+
+	public string Show()
+	{
+		var text = new StringBuilder();
+		text.AppendLine("scene: " + Application.loadedLevelName);
+		foreach (var go in Engine.SceneObjects().Where(g => g.activeInHierarchy).OrderBy(g => Path(g.transform), StringComparer.Ordinal))
+		{
+			var path = Path(go.transform);
+			var label = go.GetComponent<Text>();
+			if (label != null && label.enabled) text.AppendLine(path + ": " + label.text);
+			var image = go.GetComponent<Image>();
+			if (image != null && image.enabled && image.sprite != null) text.AppendLine(path + ": (" + image.sprite.name + ")");
+			var button = go.GetComponent<Button>();
+			if (button != null) text.AppendLine(path + " " + (button.IsInteractable() ? "[on]" : "[off]"));
+			var toggle = go.GetComponent<Toggle>();
+			if (toggle != null) text.AppendLine(path + " " + (toggle.IsInteractable() ? "[on]" : "[off]") + " " + (toggle.isOn ? "on" : "off"));
+		}
+		foreach (var line in GUI.drawn) text.AppendLine("gui " + line);
+		foreach (var line in Engine.TakeRecords()) text.AppendLine("> " + line);
+		return text.ToString().TrimEnd();
+	}
+}

@@ -1,0 +1,7 @@
+namespace UI
+{
+	public enum Character
+	{
+		Chavo, Quico, Popis, Florinda, Jirafales, Cleotilde, Ramon, Barriga
+	}
+}

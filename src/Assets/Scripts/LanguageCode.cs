@@ -1,0 +1,4 @@
+public enum LanguageCode
+{
+	ES, BR, EN
+}

@@ -1,0 +1,7 @@
+namespace UI
+{
+	public enum PowerUp
+	{
+		Unknown, Corneta, Torta, Algodon, Canicas, Pinata, Pelota, Cohete, Periodico
+	}
+}

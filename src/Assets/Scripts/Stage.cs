@@ -1,0 +1,7 @@
+namespace UI
+{
+	public enum Stage
+	{
+		Chapultepec, Rio, Castillo, Feria, Chavopulco
+	}
+}

@@ -1,0 +1,4 @@
+public enum PendingItemUse
+{
+	None, Inventory, Picked
+}

@@ -1,0 +1,44 @@
+// Stand-in for UnityEngine.Rect (Unity engine API, not rebuilt): plain 2D rectangle.
+namespace UnityEngine
+{
+    public struct Rect
+    {
+        private float m_X, m_Y, m_Width, m_Height;
+
+        public Rect(float x, float y, float width, float height) { m_X = x; m_Y = y; m_Width = width; m_Height = height; }
+
+        public float x { get => m_X; set => m_X = value; }
+        public float y { get => m_Y; set => m_Y = value; }
+        public float width { get => m_Width; set => m_Width = value; }
+        public float height { get => m_Height; set => m_Height = value; }
+
+        public float xMin => m_X;
+        public float yMin => m_Y;
+        public float xMax => m_X + m_Width;
+        public float yMax => m_Y + m_Height;
+
+        public Vector2 center
+        {
+            get => new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f);
+            set { m_X = value.x - m_Width / 2f; m_Y = value.y - m_Height / 2f; }
+        }
+
+        public Vector2 position
+        {
+            get => new Vector2(m_X, m_Y);
+            set { m_X = value.x; m_Y = value.y; }
+        }
+
+        public Vector2 size
+        {
+            get => new Vector2(m_Width, m_Height);
+            set { m_Width = value.x; m_Height = value.y; }
+        }
+
+        public bool Contains(Vector2 point) =>
+            point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+
+        public bool Contains(Vector3 point) =>
+            point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+    }
+}

@@ -1,0 +1,108 @@
+// Stand-in for UnityEngine.WWW (Unity engine web request, not rebuilt): fetches with HttpClient on a background
+// task; the URL's scheme and host are replaced by a base address on this machine, keeping path and query.
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public sealed class WWW : IDisposable
+	{
+		// Where every request goes instead of the host the game names.
+		internal static string BaseUrl = DefaultBaseUrl();
+
+		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+		readonly string url;
+		volatile bool done;
+		string body = "";
+		string failure;
+
+		public WWW(string url)
+		{
+			this.url = Redirect(url ?? "");
+			Task.Run(Fetch);
+		}
+
+		public bool isDone
+		{
+			get { return done; }
+		}
+
+		public float progress
+		{
+			get { return done ? 1f : 0f; }
+		}
+
+		// The answer's body; "" until done, and when the fetch failed.
+		public string text
+		{
+			get { return done ? body : ""; }
+		}
+
+		// Why the fetch failed, or null.
+		public string error
+		{
+			get { return done ? failure : null; }
+		}
+
+		public void Dispose()
+		{
+		}
+
+		// The default base: the WWW_BASE_URL environment variable, else a server on this machine.
+		internal static string DefaultBaseUrl()
+		{
+			var value = Environment.GetEnvironmentVariable("WWW_BASE_URL");
+			return string.IsNullOrEmpty(value) ? "http://127.0.0.1:8085" : value;
+		}
+
+		// "nist.time.gov/actualtime.cgi?x=1" or "http://nist.time.gov/..." become BaseUrl + "/actualtime.cgi?x=1".
+		internal static string Redirect(string url)
+		{
+			var rest = url;
+			var scheme = rest.IndexOf("://", StringComparison.Ordinal);
+			if (scheme >= 0)
+			{
+				rest = rest.Substring(scheme + 3);
+			}
+			var hostEnd = rest.IndexOfAny(new[] { '/', '?', '#' });
+			rest = hostEnd >= 0 ? rest.Substring(hostEnd) : "";
+			var hash = rest.IndexOf('#');
+			if (hash >= 0)
+			{
+				rest = rest.Substring(0, hash);
+			}
+			if (!rest.StartsWith("/", StringComparison.Ordinal))
+			{
+				rest = "/" + rest;
+			}
+			return BaseUrl.TrimEnd('/') + rest;
+		}
+
+		async Task Fetch()
+		{
+			try
+			{
+				using (var response = await client.GetAsync(url).ConfigureAwait(false))
+				{
+					var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+					if (response.IsSuccessStatusCode)
+					{
+						body = content;
+					}
+					else
+					{
+						failure = (int)response.StatusCode + " " + response.ReasonPhrase;
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				failure = e is TaskCanceledException ? "the request timed out" : e.Message;
+				body = "";
+			}
+			done = true;
+		}
+	}
+}
