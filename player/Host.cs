@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -19,6 +20,7 @@ public class Host
 		Engine.Reset();
 		Services.Reset();
 		ResetStatics();
+		GameAssets.Reset();
 		if (dataDir != null) Application.dataPath = System.IO.Path.GetFullPath(dataDir);
 		if (device != null) SystemInfo.deviceModel = device;
 		foreach (var pair in Scenes.Builders) Engine.RegisterScene(pair.Key, pair.Value);
@@ -35,7 +37,12 @@ public class Host
 		{
 			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-			type.TypeInitializer?.Invoke(null, null);
+			if (type.TypeInitializer == null) continue;
+			var run = new DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
+			var il = run.GetILGenerator();
+			il.Emit(OpCodes.Call, type.TypeInitializer);
+			il.Emit(OpCodes.Ret);
+			((Action)run.CreateDelegate(typeof(Action)))();
 		}
 	}
 

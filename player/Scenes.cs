@@ -7,6 +7,7 @@ public static partial class Scenes
 	public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>
 	{
 		{ "Splash", Splash },
+		{ "Home", Home },
 	};
 
 	// The project's script execution order (Unity's project settings): lower runs first.

@@ -17,6 +17,6 @@ public static partial class Scenes
 		screen.screensSlang = new[] { Build.Sprite("Slang 0"), Build.Sprite("Slang 1"), Build.Sprite("Slang 2") };
 		screen.screensValmedor = new[] { Build.Sprite("Valmedor 0"), Build.Sprite("Valmedor 1"), Build.Sprite("Valmedor 2") };
 
-		Build.Add<DeviceIDManager>(Build.Obj("DeviceIDManager"));
+		MenuParts.Persistent();
 	}
 }

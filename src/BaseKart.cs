@@ -1527,9 +1527,9 @@ public class BaseKart : OptimizedGameObject
         pelotaScript.slopeDetectScript.SlopeDetectionFunc();
 
         pelotaScript.contIndex = waypointIndex;
-        pelotaScript.contSubIndex = twoWayIndex;
+        pelotaScript.twoWayIndex = twoWayIndex;
         whoPlayerHit = pelota.transform;
-        pelotaScript.path = subPath;
+        pelotaScript.subPath = subPath;
         pelotaScript.SetController( gameObject );
 
         if ( typeOfPlayer == "Player" )

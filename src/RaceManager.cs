@@ -51,7 +51,7 @@ public class RaceManager : MonoSingleton<RaceManager>
         voiceCoolDown = 5.0f;
         endScreen = GameObject.Find("EndScreen").GetComponent<EndScreenContrller>();
         speedStripsInfo = FindObjectsOfType<SpeedStripInfo>();
-        if (GameDataManager.Settings.Player != null && GameDataManager.Settings.Mode == UI.GameMode.VS)
+        if (GameDataManager.Settings.Player != null && GameDataManager.Settings.Mode == UI.GameMode.QuickRace)
         {
             SetUpPlayer(GameDataManager.Settings.Player);
             for (int iPlayers = 3, k = 0; k < (characters.Count-iPlayers); k++)

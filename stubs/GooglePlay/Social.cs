@@ -77,6 +77,15 @@ namespace UnityEngine
 			}
 		}
 
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			Engine.Record(user.signedIn ? "Google Play Games: achievement " + achievementID + " at " + progress + "%" : "Google Play Games: achievement " + achievementID + " not sent (not signed in)");
+			if (callback != null)
+			{
+				callback(user.signedIn);
+			}
+		}
+
 		public static void ShowAchievementsUI()
 		{
 			Engine.Record(user.signedIn ? "Google Play Games: achievements screen opened" : "Google Play Games: achievements screen not opened (not signed in)");

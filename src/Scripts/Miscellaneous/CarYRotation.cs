@@ -88,7 +88,7 @@ public class SlopeDetection : OptimizedGameObject {
 		switch (tagTemp) {
 
 			case "Player":
-			if (kartScript.driveMode == BaseKart.DriveMode.Acc || kartScript.driveMode == BaseKart.DriveMode.Bounce ||
+			if (kartScript.driveMode == BaseKart.DriveMode.Drive || kartScript.driveMode == BaseKart.DriveMode.Bounce ||
 			    kartScript.driveMode == BaseKart.DriveMode.cohete || kartScript.driveMode == BaseKart.DriveMode.KartBounce ||
 			    kartScript.driveMode == BaseKart.DriveMode.Boost || kartScript.driveMode == BaseKart.DriveMode.Slide)
 				{
@@ -121,7 +121,7 @@ public class SlopeDetection : OptimizedGameObject {
 						kartScript.handling  = 120;
 					}
 
-					if (kartScript.driveMode == BaseKart.DriveMode.Acc || kartScript.driveMode == BaseKart.DriveMode.Slide) {
+					if (kartScript.driveMode == BaseKart.DriveMode.Drive || kartScript.driveMode == BaseKart.DriveMode.Slide) {
 						UIHUDView.Instance.HidePickupView();
 						UIHUDView.Instance.HideEquipmentView();
 						kartScript.dir.Normalize();
@@ -133,7 +133,7 @@ public class SlopeDetection : OptimizedGameObject {
 						kartScript.speed = 0;
 					}
 				}
-				else if (kartScript.driveMode == BaseKart.DriveMode.Acc || kartScript.driveMode == BaseKart.DriveMode.Bounce ||
+				else if (kartScript.driveMode == BaseKart.DriveMode.Drive || kartScript.driveMode == BaseKart.DriveMode.Bounce ||
 				         kartScript.driveMode == BaseKart.DriveMode.cohete || kartScript.driveMode == BaseKart.DriveMode.KartBounce ||
 				         kartScript.driveMode == BaseKart.DriveMode.Boost || kartScript.driveMode == BaseKart.DriveMode.Slide ||
 				         kartScript.driveMode == BaseKart.DriveMode.End) {
@@ -177,13 +177,13 @@ public class SlopeDetection : OptimizedGameObject {
 						aiControlScript.handling = 80;
 					}
 
-					if (aiControlScript.driveMode == BaseKart.DriveMode.Acc || aiControlScript.driveMode == BaseKart.DriveMode.Slide) {
+					if (aiControlScript.driveMode == BaseKart.DriveMode.Drive || aiControlScript.driveMode == BaseKart.DriveMode.Slide) {
 						aiControlScript.dir.Normalize();
 						aiControlScript.anim.CrossFade(fall, 0.2f, PlayMode.StopAll);
 						aiControlScript.driveMode = BaseKart.DriveMode.OutOfTrack;
 					}
 				}
-				else if (aiControlScript.driveMode == BaseKart.DriveMode.Acc || aiControlScript.driveMode == BaseKart.DriveMode.Bounce ||
+				else if (aiControlScript.driveMode == BaseKart.DriveMode.Drive || aiControlScript.driveMode == BaseKart.DriveMode.Bounce ||
 				         aiControlScript.driveMode == BaseKart.DriveMode.cohete || aiControlScript.driveMode == BaseKart.DriveMode.KartBounce ||
 				         aiControlScript.driveMode == BaseKart.DriveMode.Boost || aiControlScript.driveMode == BaseKart.DriveMode.Land ||
 				         aiControlScript.driveMode == BaseKart.DriveMode.Slide || aiControlScript.driveMode == BaseKart.DriveMode.End) {

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class ATStatValue
+{
+	public int TotalValue;
+}
