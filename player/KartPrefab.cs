@@ -1,0 +1,60 @@
+// The eight kart prefabs of the stage scenes, as the prefab files hold them: what BaseKart, KartControl, AIControl,
+// CollisionManager, SlopeDetection and CarYPos find on a kart. RaceManager instantiates them and adds the drivers.
+using UnityEngine;
+
+public static class KartPrefab
+{
+	public const int TrackLayer = 8;
+
+	static readonly string[] clips = { "idle", "acelera", "acelera loop", "veloz1 der", "veloz1 izq", "salto inicio", "salto loop",
+		"salto final", "impacto", "ganar", "perder", "choquesuave izq", "choquesuave der" };
+
+	public static GameObject Make(string name)
+	{
+		return Build.Prefab(() =>
+		{
+			var kart = Build.Obj(name);
+			// One bounds for the body and the evasion sphere (a cube of 2 over the pivot), so both meet a trigger together.
+			var box = Build.Add<BoxCollider>(kart);
+			box.center = new Vector3(0, 1, 0);
+			box.size = new Vector3(2, 2, 2);
+			var sphere = Build.Add<SphereCollider>(kart);
+			sphere.isTrigger = true;
+			sphere.center = box.center;
+			sphere.radius = 1;
+			var body = Build.Add<Rigidbody>(kart);
+			body.isKinematic = true;
+			body.useGravity = false;
+			Build.Add<AudioSource>(kart);
+			Build.Add<Rank>(kart);
+			Build.Add<CollisionManager>(kart);
+			Build.Add<CarYPos>(kart).carYPos = 1f;
+			Build.Add<SlopeDetection>(kart).track = 1 << TrackLayer;
+			Build.Add<ObjectEvasion>(kart);
+
+			var mesh = Build.Obj("Mesh", kart.transform);
+			var anim = Build.Add<Animation>(mesh);
+			foreach (var clip in clips)
+				anim.AddClip(name + " " + clip, 1f, clip.EndsWith("loop") || clip == "idle" || clip.StartsWith("veloz"));
+			var container = Build.Add<PeriodicoContainer>(kart);
+			container.carMesh = mesh;
+			container.periodico = Build.Obj("Periodico", kart.transform);
+
+			Build.Add<ParticleSystem>(Build.Obj("SpeedWave", kart.transform));
+			Build.Add<ParticleSystem>(Build.Obj("Polvo Drift Left", Particles("LeftDrift", kart.transform)));
+			Build.Add<ParticleSystem>(Build.Obj("Polvo Drift Right", Particles("RightDrift", kart.transform)));
+			Particles("Landing Sparks", kart.transform);
+			foreach (var part in new[] { "Cornet", "Cohete", "Algodon" })
+				Build.Obj(part, kart.transform).SetActive(false);
+			Build.Obj("Shadow", kart.transform);
+			return kart;
+		});
+	}
+
+	static Transform Particles(string name, Transform parent)
+	{
+		var go = Build.Obj(name, parent);
+		Build.Add<ParticleSystem>(go);
+		return go.transform;
+	}
+}
