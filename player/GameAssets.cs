@@ -111,10 +111,14 @@ public static class GameAssets
 		return oponent;
 	}
 
+	// The trophy: its metal and gems, and the extra gems of the even levels (their renderer is a gem renderer too).
 	static CupModel MakeCupModel()
 	{
-		var model = Build.Obj("Cup Model");
-		return Build.Add<CupModel>(model);
+		var cup = Build.Add<CupModel>(Build.Obj("Cup Model"));
+		cup.ExtraGems = Build.Obj("ExtraGems", cup.transform);
+		cup.MetalRenderers = new Renderer[] { Build.Add<MeshRenderer>(Build.Obj("Metal", cup.transform)) };
+		cup.GemRenderers = new Renderer[] { Build.Add<MeshRenderer>(Build.Obj("Gems", cup.transform)), Build.Add<MeshRenderer>(cup.ExtraGems) };
+		return cup;
 	}
 
 	static ItemSettings Item(ItemType type, PowerUp powerUp, float price, Currency currency, int quantity, string googlePlayId)

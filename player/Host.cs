@@ -114,9 +114,17 @@ public class Host
 		return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && Path(g.transform) == path);
 	}
 
+	// Names from the root joined by '/'; the second and later active siblings of one name get "#2", "#3"...
 	public static string Path(Transform t)
 	{
-		return t.parent == null ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name;
+		var name = t.gameObject.name;
+		if (t.parent != null)
+		{
+			var twins = t.parent.Cast<Transform>().Where(c => c.gameObject.name == name && c.gameObject.activeSelf).ToList();
+			var index = twins.IndexOf(t);
+			if (index > 0) name += "#" + (index + 1);
+		}
+		return t.parent == null ? name : Path(t.parent) + "/" + name;
 	}
 
 	string Click(string path)

@@ -14,14 +14,15 @@ public static class KartPrefab
 		return Build.Prefab(() =>
 		{
 			var kart = Build.Obj(name);
-			// One bounds for the body and the evasion sphere (a cube of 2 over the pivot), so both meet a trigger together.
 			var box = Build.Add<BoxCollider>(kart);
 			box.center = new Vector3(0, 1, 0);
-			box.size = new Vector3(2, 2, 2);
+			box.size = new Vector3(2, 2, 3);
+			// ObjectEvasion's sensing sphere, switched off: its DetectObstacles is never called, and a second live
+			// collider would meet every checkpoint a second time.
 			var sphere = Build.Add<SphereCollider>(kart);
 			sphere.isTrigger = true;
-			sphere.center = box.center;
-			sphere.radius = 1;
+			sphere.radius = 3;
+			sphere.enabled = false;
 			var body = Build.Add<Rigidbody>(kart);
 			body.isKinematic = true;
 			body.useGravity = false;

@@ -1,0 +1,196 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using UI;
+using UnityEngine;
+using Xunit;
+
+// The older OnGUI menus and the test scene. Each test answers the test scene's time request from a listener on
+// this machine (DateTracker asks as the scene starts), stopped when the test ends.
+public class LegacyTests : IDisposable
+{
+	const long Ticks = 636025536000000000;
+	readonly HttpListener listener = new HttpListener();
+	readonly string baseUrl = WWW.BaseUrl;
+
+	public LegacyTests()
+	{
+		var probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		WWW.BaseUrl = "http://127.0.0.1:" + port;
+		listener.Prefixes.Add(WWW.BaseUrl + "/");
+		listener.Start();
+		Task.Run(async () =>
+		{
+			while (listener.IsListening)
+			{
+				var context = await listener.GetContextAsync();
+				var body = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath == "/actualtime.cgi" ? "<timestamp time=\"" + Ticks + "\" delay=\"0\"/>" : "");
+				context.Response.OutputStream.Write(body, 0, body.Length);
+				context.Response.Close();
+			}
+		});
+	}
+
+	public void Dispose()
+	{
+		listener.Close();
+		WWW.BaseUrl = baseUrl;
+	}
+
+	// The "tap X Y" commands at the centres of the IMGUI buttons with this text drawn in the last frame.
+	static string[] Taps(Game game, string text)
+	{
+		return Regex.Matches(game.Show(), "gui button \"" + Regex.Escape(text) + "\" at (\\S+) (\\S+) (\\S+) (\\S+)").Select(m =>
+		{
+			var v = Enumerable.Range(1, 4).Select(i => float.Parse(m.Groups[i].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+			return FormattableString.Invariant($"tap {v[0] + v[2] / 2} {v[1] + v[3] / 2}");
+		}).ToArray();
+	}
+
+	static Vector3 At(string path) { return Host.Find(path).transform.position; }
+
+	[Theory]
+	[InlineData(0, "Chapultepec")]
+	[InlineData(1, "Rio")]
+	[InlineData(2, "Castillo")]
+	[InlineData(3, "Chavopulco")]
+	[InlineData(4, "Feria")]
+	public void MainMenuStageButtonsAskForTheirStage(int button, string stage)
+	{
+		using (var game = new Game("MainMenu"))
+		{
+			game.Run("frames 1");
+			string asked = null;
+			Engine.RegisterScene(stage, () => asked = stage);
+			game.Run(Taps(game, " ")[button]);
+			Assert.Equal(stage, asked);
+		}
+	}
+
+	[Fact]
+	public void ArrowKeysMoveTheTestKartsAndTheFollowCameraFollows()
+	{
+		using (var game = new Game("TestScenes"))
+		{
+			game.Run("frames 1");
+			var mover = At("Mover");
+			var start = At("KartMain");
+			game.Run("key RightArrow down", "frames 10", "key RightArrow up", "frames 1");
+			var kart = Host.Find("KartMain").transform;
+			Assert.True(kart.eulerAngles.y > 10 && kart.eulerAngles.y < 30);
+			Assert.True(Vector3.Distance(kart.position, start) > 9);
+			Assert.Equal(10f / 30, At("Mover").x - mover.x, 3);
+			Assert.True(At("KartTest").z > 15);
+			var camera = At("Main Camera");
+			Assert.True(Vector3.Distance(camera, kart.position - kart.forward * 10 + kart.up * 3) < 0.01f);
+			Assert.True(Vector3.Distance(At("NewCamera"), kart.position) < 6);
+			game.Run("key LeftArrow down", "frames 30", "key LeftArrow up", "frames 1");
+			Assert.True(kart.eulerAngles.y > 300);
+		}
+	}
+
+	[Fact]
+	public void NumberKeysSwitchTracksAndRReloads()
+	{
+		using (var game = new Game("TestScenes"))
+		{
+			game.Run("frames 1", "key Alpha1 down", "frames 1", "key Alpha1 up");
+			Assert.True(Vector3.Distance(At("KartMain"), At("Tracks/Track1")) < 2);
+			game.Run("key Alpha0 down", "frames 1", "key Alpha0 up");
+			Assert.True(Vector3.Distance(At("KartMain"), At("Tracks/Track0")) < 2);
+			var kart = Host.Find("KartMain");
+			game.Run("key R down", "frames 1", "key R up", "frames 1");
+			Assert.True(kart == null);
+			Assert.True(At("KartMain").z < 2);
+		}
+	}
+
+	[Fact]
+	public void TestingViewOpensTheVictoryAndGameOverViews()
+	{
+		using (var game = new Game("TestScenes"))
+		{
+			game.Run("frames 1");
+			GameDataManager.SelectCharacter(GameAssets.Characters[0]);
+			GameDataManager.SelectGameMode(GameMode.Tournament);
+			GameDataManager.SelectCup(GameAssets.Cups[0]);
+			game.Run("click Canvas/Testing/Win", "seconds 1");
+			Assert.Contains("HUD/Victory/Panel/Menu [on]", game.Show());
+			Assert.Equal(1, GameDataManager.Data.CupProgress.Progress);
+			game.Run("click Canvas/Testing/Lose", "seconds 2");
+			Assert.Contains("HUD/GameOver/Panel/Retry [on]", game.Show());
+			Assert.Equal(2, GameDataManager.Data.CurrentCharacterData.Lifes);
+		}
+	}
+
+	[Fact]
+	public void FBConnectLogsInAndOutAndReadsThePermissions()
+	{
+		using (var game = new Game("TestScenes"))
+		{
+			FB.Init(null);
+			FB.Login("publish_actions", null);
+			game.Run("frames 1");
+			Assert.True(FBConnect.CanPublish);
+			game.Run("click Canvas/Testing/FBConnect", "frames 1");
+			Assert.False(FB.IsLoggedIn);
+			game.Run("click Canvas/Testing/FBConnect", "frames 1");
+			Assert.True(FB.IsLoggedIn);
+			Assert.Contains("Facebook: signed in", game.Show());
+		}
+	}
+
+	[Fact]
+	public void DateTrackerReadsTheTimeFromTheLocalAnswer()
+	{
+		var log = new StringWriter();
+		var error = Console.Error;
+		Console.SetError(log);
+		try
+		{
+			using (var game = new Game("TestScenes"))
+			{
+				for (var i = 0; i < 500 && !log.ToString().Contains(new TimeSpan(Ticks).ToString()); i++)
+				{
+					game.Run("frames 1");
+					Thread.Sleep(20);
+				}
+				Assert.Contains(new DateTime(Ticks).ToLongDateString(), log.ToString());
+			}
+		}
+		finally
+		{
+			Console.SetError(error);
+		}
+	}
+
+	[Fact]
+	public void PauseMenuPausesSwitchesDriftAndQuits()
+	{
+		using (var game = new Game("TestScenes"))
+		{
+			Scenes.LegacyPauseMenu();
+			game.Run("frames 2");
+			game.Run(Taps(game, "||").Append("frames 1").ToArray());
+			Assert.Equal(0f, Time.timeScale);
+			game.Run(Taps(game, "Drift: pro").Append("frames 1").ToArray());
+			Assert.Single(Taps(game, "Drift: simple"));
+			game.Run(Taps(game, "Resume game").Append("frames 1").ToArray());
+			Assert.Equal(1f, Time.timeScale);
+			game.Run(Taps(game, "||").Append("frames 1").ToArray());
+			string asked = null;
+			Engine.RegisterScene("Home", () => asked = "Home");
+			game.Run(Taps(game, "Quit"));
+			Assert.Equal("Home", asked);
+		}
+	}
+}
