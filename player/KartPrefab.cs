@@ -48,6 +48,7 @@ public static class KartPrefab
 			foreach (var part in new[] { "Cornet", "Cohete", "Algodon" })
 				Build.Obj(part, kart.transform).SetActive(false);
 			Build.Obj("Shadow", kart.transform);
+			HazardParts.Kart(kart, mesh);
 			return kart;
 		});
 	}

@@ -16,6 +16,7 @@ public static partial class Scenes
 		var screen = Build.Add<SlpashScreen>(splash.gameObject);
 		screen.screensSlang = new[] { Build.Sprite("Slang 0"), Build.Sprite("Slang 1"), Build.Sprite("Slang 2") };
 		screen.screensValmedor = new[] { Build.Sprite("Valmedor 0"), Build.Sprite("Valmedor 1"), Build.Sprite("Valmedor 2") };
+		HazardParts.Loading(canvas.transform);
 
 		MenuParts.Persistent();
 	}

@@ -1,6 +1,6 @@
 // The five race stages (Chapultepec, Rio, Castillo, Feria, Chavopulco) share one plain track: a flat octagon loop of
 // box colliders run clockwise, ground tagged Track with a hole in the middle to fall into, outer walls tagged Muro on
-// layer 10, a speed strip, slow ground, a jump, fifteen checkpoints and the finish line, six start places; then the
+// layer 10, a speed strip, slow ground, a jump, thirteen checkpoints and the finish line, six start places; then the
 // race objects the scripts look up.
 using System.Linq;
 using UnityEngine;
@@ -10,12 +10,14 @@ public static partial class Scenes
 	public static readonly string[] Stages = { "Chapultepec", "Rio", "Castillo", "Feria", "Chavopulco" };
 	public static readonly string[] Racers = { "Chavo", "Quico", "Popis", "Florinda", "Jirafales", "Cleotilde", "Ramon", "Barriga" };
 
-	// The checkpoints' centre line after the finish line at (-75, 0): up the left side, then clockwise round.
+	// The checkpoints' centre line after the finish line at (-75, 0): up the left side, then clockwise round. Each is a
+	// 30 x 30 square, but the middles of the top and bottom straights are gates across the road: the 10th checkpoint
+	// is one, as the lap only counts when the 10th was passed.
 	static readonly Vector2[] line =
 	{
-		new Vector2(-75, 40), new Vector2(-57.5f, 57.5f), new Vector2(-40, 75), new Vector2(0, 75), new Vector2(40, 75),
-		new Vector2(57.5f, 57.5f), new Vector2(75, 40), new Vector2(75, 0), new Vector2(75, -40), new Vector2(57.5f, -57.5f),
-		new Vector2(40, -75), new Vector2(0, -75), new Vector2(-40, -75), new Vector2(-57.5f, -57.5f), new Vector2(-75, -40),
+		new Vector2(-75, 40), new Vector2(-40, 75), new Vector2(0, 75), new Vector2(40, 75), new Vector2(75, 40), new Vector2(75, 0),
+		new Vector2(75, -40), new Vector2(57.5f, -57.5f), new Vector2(40, -75), new Vector2(0, -75), new Vector2(-40, -75),
+		new Vector2(-57.5f, -57.5f), new Vector2(-75, -40),
 	};
 
 	static void Stage()
@@ -24,6 +26,8 @@ public static partial class Scenes
 		Track();
 		Race();
 		HudParts.Hud();
+		HazardParts.Stage();
+		ItemParts.Items();
 	}
 
 	static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, string tag, int layer, bool trigger = false)
@@ -51,16 +55,17 @@ public static partial class Scenes
 		Box("WallEast", track, new Vector3(101, 2, 0), new Vector3(2, 4, 204), "Muro", 10);
 
 		// Track features: a speed strip across the top straight, slow ground on the outer edge of the right one, a jump
-		// ramp on the bottom one (its Landing ahead, the EndPoint above, where the kart starts to come down).
+		// ramp on the bottom one (at its far edge, the Landing ahead, the EndPoint above where the kart starts to come down).
 		var strip = Box("SpeedStrip", track, new Vector3(-20, 1, 75), new Vector3(4, 6, 20), "Speedstrip", 2, true);
 		var info = Build.Add<SpeedStripInfo>(strip);
 		info.boostSpeed = 45;
 		info.boostTime = 1;
 		Box("SlowGround", track, new Vector3(94, -0.49f, 0), new Vector3(12, 1, 60), "TrackSlow", KartPrefab.TrackLayer);
-		var jump = Box("JumpBoost", track, new Vector3(27, 1, -70), new Vector3(6, 6, 60), "Untagged", 2, true);
+		var jump = Box("JumpBoost", track, new Vector3(20, 1, -70), new Vector3(6, 6, 60), "Untagged", 2, true);
 		jump.transform.rotation = Quaternion.LookRotation(Vector3.left);
-		var landing = Box("Landing", jump.transform, new Vector3(12, 1, -70), new Vector3(4, 6, 60), "Untagged", 2, true);
-		Build.Obj("EndPoint", landing.transform).transform.position = new Vector3(18, 3, -70);
+		jump.GetComponent<BoxCollider>().center = new Vector3(0, 0, -3);
+		var landing = Box("Landing", jump.transform, new Vector3(-10, 1, -70), new Vector3(4, 6, 60), "Untagged", 2, true);
+		Build.Obj("EndPoint", landing.transform).transform.position = new Vector3(5, 8, -70);
 
 		var checkPoints = Build.Obj("CheckPoints", null, "Checkpoint");
 		Build.Add<CheckPointManager>(checkPoints);
@@ -68,7 +73,10 @@ public static partial class Scenes
 		{
 			var before = i == 0 ? new Vector2(-75, 0) : line[i - 1];
 			var after = i == line.Length - 1 ? new Vector2(-75, 0) : line[i + 1];
-			var cp = Box("CheckPoint" + (i + 1), checkPoints.transform, new Vector3(line[i].x, 1, line[i].y), new Vector3(20, 6, 20), "WayPoint", 2, true);
+			// A gate spans the road from the wall to the hole: its box sits 5 to its right (inwards) of the centre line.
+			var gate = line[i].x == 0;
+			var cp = Box("CheckPoint" + (i + 1), checkPoints.transform, new Vector3(line[i].x, 1, line[i].y), gate ? new Vector3(10, 10, 60) : new Vector3(30, 10, 30), "WayPoint", 2, true);
+			if (gate) cp.GetComponent<BoxCollider>().center = new Vector3(5, 0, 0);
 			cp.transform.rotation = Quaternion.LookRotation(new Vector3(after.x - before.x, 0, after.y - before.y));
 			Build.Add<CheckPointInfo>(cp);
 		}
@@ -127,6 +135,7 @@ public static partial class Scenes
 			return sound;
 		}) };
 		pooler.pooledAmount = new[] { 20 };
+		ItemParts.Pool(pooler);
 	}
 
 	// Five takes of each voice line for every character, named as SoundManager sorts them.

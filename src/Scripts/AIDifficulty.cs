@@ -53,7 +53,7 @@ public class AIDifficulty : MonoBehaviour {
 	}
 	
 	void Update () {
-		if(!MonoSingleton<RaceManager>.Instance.gamePaused && aiControlScript.driveMode != BaseKart.DriveMode.Start && !aiControlScript.isTorta && !aiControlScript.isAlgodon && !aiControlScript.isCohete && !aiControlScript.speedStripBoost && !MonoSingleton<RaceManager>.Instance.raceOver) {
+		if(!MonoSingleton<RaceManager>.Instance.gamePaused && aiControlScript.driveMode != BaseKart.DriveMode.Start && !aiControlScript.isTorta && !aiControlScript.isAlgodon && !aiControlScript.isCohete && !aiControlScript.isCanica && !aiControlScript.speedStripBoost && !MonoSingleton<RaceManager>.Instance.raceOver) {
 			
 			if(powerUpUsed) {
 				useTimer -= Time.deltaTime;

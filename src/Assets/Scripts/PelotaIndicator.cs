@@ -28,7 +28,7 @@ public class PelotaIndicator : MonoBehaviour {
 	}
 	
 	void Update () {
-		if(pelota != null && pelotaWillHit) {
+		if(pelotaWillHit && (pelota = GameObject.Find ("pelotaQuico")) != null) {
 			PelIndicator();
 		}
 		else {

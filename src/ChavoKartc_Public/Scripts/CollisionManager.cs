@@ -734,7 +734,7 @@ Debug.Log("periodico1");
 	NewObjectPoolerScript.current.ReturnPooledObject(tTransform.gameObject, true);
 	}else{
 	
-	if(RaceManager.Instance.kartScriptMain.whoPlayerHit != null && RaceManager.Instance.kartScriptMain.whoPlayerHit == tTransform.parent.transform){
+	if(RaceManager.Instance.kartScriptMain.whoPlayerHit != null && RaceManager.Instance.kartScriptMain.whoPlayerHit == tTransform){
 	punchIndex = SetExclusiveIndex(punchIndex, 0, 5);
 	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpe", SoundManager.Instance.midVolume, punchIndex, 0);
 	}

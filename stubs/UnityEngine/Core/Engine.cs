@@ -34,7 +34,7 @@ namespace UnityEngine
 			pendingLoad = null; quit = false; loading = false; buildingPrefabs = false;
 			Time.Reset(); Input.Reset(); Physics.Reset();
 			Application.Reset(); PlayerPrefs.DeleteAll();
-			AudioListener.volume = 1f; AudioListener.pause = false;
+			AudioListener.volume = 1f; AudioListener.pause = false; Random.seed = 1;
 		}
 
 		internal static void RegisterScene(string name, Action builder) { scenes[name] = builder; }

@@ -7,6 +7,8 @@ namespace UnityEngine
 {
 	public class Object
 	{
+		static int instances;
+		readonly int instanceId = ++instances;
 		string _name;
 		internal bool destroyed;
 
@@ -17,7 +19,7 @@ namespace UnityEngine
 		}
 
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
+		public int GetInstanceID() { return instanceId; }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
 		public override int GetHashCode() { return GetInstanceID(); }
 
