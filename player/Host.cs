@@ -98,14 +98,18 @@ public class Host
 		return rest;
 	}
 
+	List<Vector2> fingers = new List<Vector2>();
+
 	void Touch(string where)
 	{
 		var left = new Vector2(Screen.width / 4f, Screen.height / 2f);
 		var right = new Vector2(Screen.width * 3 / 4f, Screen.height / 2f);
-		var fingers = new List<Vector2>();
-		if (where == "left" || where == "both") fingers.Add(left);
-		if (where == "right" || where == "both") fingers.Add(right);
-		if (fingers.Count == 0 && where != "none") throw new ArgumentException("touch left|right|both|none");
+		var wanted = new List<Vector2>();
+		if (where == "left" || where == "both") wanted.Add(left);
+		if (where == "right" || where == "both") wanted.Add(right);
+		if (wanted.Count == 0 && where != "none") throw new ArgumentException("touch left|right|both|none");
+		// A finger already on the screen stays first; one put down now comes after it.
+		fingers = fingers.Where(wanted.Contains).Concat(wanted.Where(f => !fingers.Contains(f))).ToList();
 		Input.SetFingers(fingers);
 	}
 

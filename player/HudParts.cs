@@ -50,7 +50,7 @@ public static class HudParts
 		hud.TutorialView = Tutorial(root);
 		Countdown(root);
 		EndScreen(root);
-		Build.Add<PelotaIndicator>(Build.Image("PelotaIndicator", root).gameObject);
+		Build.Add<PelotaIndicator>(Build.Image("PelotaIndicator", root, "Pelota Warning").gameObject);
 		Indicators(canvas);
 		hud.PauseView = Pause(root);
 		hud.VictoryView = Victory(root);

@@ -28,6 +28,8 @@ public static partial class Scenes
 		HudParts.Hud();
 		HazardParts.Stage();
 		ItemParts.Items();
+		// The older IMGUI pause menu stands in the first stage.
+		if (Application.loadedLevelName == "Chapultepec") LegacyPauseMenu();
 	}
 
 	static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, string tag, int layer, bool trigger = false)
@@ -54,7 +56,7 @@ public static partial class Scenes
 		Box("WallWest", track, new Vector3(-101, 2, 0), new Vector3(2, 4, 204), "Muro", 10);
 		Box("WallEast", track, new Vector3(101, 2, 0), new Vector3(2, 4, 204), "Muro", 10);
 
-		// Track features: a speed strip across the top straight, slow ground on the outer edge of the right one, a jump
+		// Track features: a speed strip mid-road on the top straight, slow ground on the outer edge of the right one, a jump
 		// ramp on the bottom one (at its far edge, the Landing ahead, the EndPoint above where the kart starts to come down).
 		var strip = Box("SpeedStrip", track, new Vector3(-20, 1, 75), new Vector3(4, 6, 20), "Speedstrip", 2, true);
 		var info = Build.Add<SpeedStripInfo>(strip);

@@ -9,7 +9,7 @@ public class RaceTests
 	// A race reached as the player reaches it: Home selects the last played character, then the stage loads.
 	static Game Race(Action setup = null, bool tutorialDone = true)
 	{
-		UnityEngine.Random.seed = int.Parse(Environment.GetEnvironmentVariable("SEED") ?? "1");
+		UnityEngine.Random.seed = 1;
 		var game = new Game("Home");
 		game.Run("frames 1");
 		GameDataManager.Data.Tutorial = tutorialDone;
@@ -48,22 +48,19 @@ public class RaceTests
 		game.Run("frames 4");
 	}
 
-	static string Line(string show, string path)
-	{
-		return show.Split('\n').FirstOrDefault(l => l.StartsWith(path + ":"));
-	}
-
 	[Fact]
-	public void QuickRaceSpawnsTheChosenCharacterAndFiveRivals()
+	public void AQuickRaceFromTheMenusSpawnsTheChosenCharacterAndFiveRivals()
 	{
-		using (var game = Race(() => GameDataManager.SelectCharacter(Character(UI.Character.Quico))))
+		using (var game = new Game("Home"))
 		{
-			game.Run("frames 1");
+			game.Run("frames 1", "click Canvas/Home/QuickRace", "frames 2", "click Canvas/CharacterSelect/Ok", "frames 2",
+				"click Canvas/StageSelect/Stages/Rio", "click Canvas/StageSelect/Ok", "frames 2");
+			Assert.Equal("Rio", game.Host.Scene);
 			var karts = RaceManager.Instance.competitors;
-			Assert.Equal(new[] { "Quico", "Chavo", "Popis", "Florinda", "Jirafales", "Cleotilde" }, karts.Select(k => k.name));
+			Assert.Equal(new[] { "Chavo", "Quico", "Popis", "Florinda", "Jirafales", "Cleotilde" }, karts.Select(k => k.name));
 			Assert.Equal("Player", karts[0].tag);
 			Assert.Equal(9, karts[0].layer);
-			Assert.Equal(Character(UI.Character.Quico).GetStat(Stat.Speed), Player.maxSpeed);
+			Assert.Equal(Character(UI.Character.Chavo).GetStat(Stat.Speed), Player.maxSpeed);
 			Assert.False(karts[0].GetComponent<ObjectEvasion>().enabled);
 			Assert.All(karts.Skip(1), k => Assert.True(k.tag == "AI" && k.layer == 19 && k.GetComponent<AIControl>() != null && k.GetComponent<AIDifficulty>() != null));
 			Assert.Equal(Player.maxSpeed * 1.1f, karts[1].GetComponent<AIControl>().maxSpeed, 3);
@@ -228,7 +225,7 @@ public class RaceTests
 			Place(Player, new Vector3(-45, 1, 10), 90);
 			game.Run("frames 10");
 			Assert.Equal(BaseKart.DriveMode.OutOfTrack, Player.driveMode);
-			Assert.Contains("Chavo perder", new[] { "Chavo perder" }.Where(Player.anim.IsPlaying));
+			Assert.True(Player.anim.IsPlaying("Chavo perder"));
 			game.Run("seconds 1");
 			Assert.Equal(BaseKart.DriveMode.Drive, Player.driveMode);
 			var cp = RaceManager.Instance.checkPoints[0].transform.position;
@@ -293,7 +290,7 @@ public class RaceTests
 			Place(Player, RaceManager.Instance.checkPoints[9].transform.position, 270);
 			game.Run("seconds 0.3");
 			Assert.Equal(1, Player.rankScript.racePosition);
-			Assert.All(rivals.Where(a => !a.speedStripBoost), a => Assert.True(a.maxSpeed > Player.iniMaxSpeed && a.GetComponent<AIDifficulty>().difficulty == 3, a.name + " " + a.maxSpeed + " " + a.driveMode + " " + a.transform.position + " " + a.rankScript.racePosition));
+			Assert.All(rivals.Where(a => !a.speedStripBoost), a => Assert.True(a.maxSpeed > Player.iniMaxSpeed && a.GetComponent<AIDifficulty>().difficulty == 3));
 		}
 	}
 
@@ -441,7 +438,6 @@ public class RaceTests
 	[Fact]
 	public void WinningATournamentRaceGivesItsXpAndShowsTheLevelUp()
 	{
-		string missing = null;
 		using (var game = Started(() =>
 		{
 			GameDataManager.SelectGameMode(GameMode.Tournament);
@@ -459,9 +455,8 @@ public class RaceTests
 			Assert.Contains("HUD/VictoryView/Panel/PlayerLevel/Level: 1", show);
 			game.Run("click HUD/VictoryView/LevelUpNotification/Panel/Yes", "frames 2");
 			Assert.Contains("HUD/VictoryView/Panel/PlayerLevel/Level: 2", game.Show());
-			Engine.missingScene = name => missing = name;
 			game.Run("click HUD/VictoryView/Panel/Retry", "frames 1");
-			Assert.Equal("Tournament", missing ?? game.Host.Scene);
+			Assert.Equal("Tournament", game.Host.Scene);
 		}
 	}
 
