@@ -155,7 +155,7 @@ public static class HudParts
 		return toggle;
 	}
 
-	static UIVictoryView Victory(Transform parent)
+	public static UIVictoryView Victory(Transform parent)
 	{
 		Transform panel;
 		var victory = Popup<UIVictoryView>("VictoryView", parent, out panel);
@@ -178,7 +178,7 @@ public static class HudParts
 		return victory;
 	}
 
-	static UIGameOverView GameOver(Transform parent)
+	public static UIGameOverView GameOver(Transform parent)
 	{
 		Transform panel;
 		var over = Popup<UIGameOverView>("GameOverView", parent, out panel);

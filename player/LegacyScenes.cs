@@ -140,51 +140,8 @@ public static partial class Scenes
 		tutorial.gameObject.SetActive(false);
 		hud.TutorialView = tutorial;
 
-		Transform panel;
-		var victory = Popup<UIVictoryView>("Victory", root, out panel);
-		victory.CoinsText = Build.Text("Coins", panel);
-		victory.NextRaceText = Build.Text("NextRace", panel);
-		victory.PositionText = Build.Text("Position", panel);
-		victory.TipText = Build.Text("Tip", panel);
-		victory.PlayerIcon = Build.Image("PlayerIcon", panel);
-		victory.PlayerXP = Build.Ui<UIPlayerLevel>("PlayerXP", panel);
-		victory.PlayerXP.XpBar = Build.Ui<Slider>("XpBar", victory.PlayerXP.transform);
-		victory.PlayerXP.LevelText = Build.Text("Level", victory.PlayerXP.transform);
-		victory.MenuButton = Build.Button("Menu", panel, victory, "OnMenuClick");
-		victory.ShopButton = Build.Button("Shop", panel, victory, "OnShopClick");
-		Build.Button("Retry", panel, victory, "OnRetry");
-		var levelUp = MenuParts.Notification<UILevelUpNotification>("LevelUpNotification", root, "", false, false);
-		levelUp.Description = levelUp.transform.Find("Panel/Text").GetComponent<Text>();
-		levelUp.BarrelIconParent = Build.Ui("BarrelIcon", levelUp.transform.Find("Panel")).GetComponent<RectTransform>();
-		victory.LevelUpNotification = levelUp;
-		hud.VictoryView = victory;
-
-		var over = Popup<UIGameOverView>("GameOver", root, out panel);
-		over.CoinsText = Build.Text("Coins", panel);
-		over.PositionText = Build.Text("Position", panel);
-		over.PlayerIcon = Build.Image("PlayerIcon", panel);
-		var lifes = Build.Ui<UICharacterLifes>("LifesPanel", panel);
-		lifes.Hearts = new[] { Build.Ui("Heart1", lifes.transform), Build.Ui("Heart2", lifes.transform), Build.Ui("Heart3", lifes.transform) };
-		lifes.NextLifeText = Build.Text("NextLife", lifes.transform);
-		over.CharacterLifes = lifes;
-		over.TipsView = Build.Ui("Tips", panel);
-		over.TipText = Build.Text("Tip", over.TipsView.transform);
-		over.NoLifesView = Build.Ui("NoLifes", panel);
-		over.NoLifesText = Build.Text("Text", over.NoLifesView.transform);
-		over.BuyLifesView = Build.Ui("BuyLifes", panel);
-		over.BuyLifesButton = Build.Button("Buy", over.BuyLifesView.transform, over, "OnBuyLifesClick");
-		over.RetryButton = Build.Button("Retry", panel, over, "OnRetry").gameObject;
-		Build.Button("Menu", panel, over, "OnMenuClick");
-		Build.Button("Shop", panel, over, "OnShopClick");
-		Build.Button("ChangeCharacter", panel, over, "OnChangeCharacterClick");
-		hud.GameOverView = over;
+		hud.VictoryView = HudParts.Victory(root);
+		hud.GameOverView = HudParts.GameOver(root);
 	}
 
-	static T Popup<T>(string name, Transform parent, out Transform panel) where T : UINotificationView
-	{
-		var popup = Build.Ui<T>(name, parent);
-		panel = Build.Ui("Panel", popup.transform).transform;
-		popup.gameObject.SetActive(false);
-		return popup;
-	}
 }

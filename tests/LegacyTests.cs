@@ -124,10 +124,10 @@ public class LegacyTests : IDisposable
 			GameDataManager.SelectGameMode(GameMode.Tournament);
 			GameDataManager.SelectCup(GameAssets.Cups[0]);
 			game.Run("click Canvas/Testing/Win", "seconds 1");
-			Assert.Contains("HUD/Victory/Panel/Menu [on]", game.Show());
+			Assert.Contains("HUD/VictoryView/Panel/Menu [on]", game.Show());
 			Assert.Equal(1, GameDataManager.Data.CupProgress.Progress);
 			game.Run("click Canvas/Testing/Lose", "seconds 2");
-			Assert.Contains("HUD/GameOver/Panel/Retry [on]", game.Show());
+			Assert.Contains("HUD/GameOverView/Panel/Retry [on]", game.Show());
 			Assert.Equal(2, GameDataManager.Data.CurrentCharacterData.Lifes);
 		}
 	}
