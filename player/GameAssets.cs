@@ -35,7 +35,7 @@ public static class GameAssets
 			Characters = new[]
 			{
 				MakeCharacter(UI.Character.Chavo, "Chavo", 1, 0, Currency.Coins, 34, 1.1f, 10),
-				MakeCharacter(UI.Character.Quico, "Quico", 2, 1000, Currency.Coins, 33, 1.2f, 10),
+				MakeCharacter(UI.Character.Quico, "Quico", 1, 300, Currency.Coins, 33, 1.2f, 10),
 				MakeCharacter(UI.Character.Popis, "Popis", 3, 1500, Currency.Coins, 32, 1.3f, 11),
 				MakeCharacter(UI.Character.Florinda, "Florinda", 4, 2000, Currency.Coins, 34, 1.0f, 11),
 				MakeCharacter(UI.Character.Jirafales, "Jirafales", 5, 2500, Currency.Coins, 36, 0.9f, 10),
@@ -73,7 +73,7 @@ public static class GameAssets
 		settings.Speed = Curve(1, speed, speed + 1.5f, speed + 3f, speed + 4.5f, speed + 6f);
 		settings.Handle = Curve(1, handle, handle + 0.1f, handle + 0.2f, handle + 0.3f, handle + 0.4f);
 		settings.Acceleration = Curve(1, acceleration, acceleration + 1f, acceleration + 2f, acceleration + 3f, acceleration + 4f);
-		settings.UpgradeCost = Curve(1, 0, 200, 400, 800, 1600);
+		settings.UpgradeCost = Curve(1, 0, 100, 250, 500, 1000);
 		settings.UpgradeCurrency = Currency.Coins;
 		return settings;
 	}

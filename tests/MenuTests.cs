@@ -45,7 +45,7 @@ public class MenuTests
 				show = game.Run("click " + CS + "Next", "frames 1", "show");
 				Assert.Contains(CS + "CharacterName: " + name, show);
 				Assert.Contains(CS + "Ok [off]", show);
-				Assert.Contains(CS + "LockedView/RequiredLevel", show);
+				Assert.Contains(CS + (name == "Quico" ? "BuyUnlockView/Cost: 300" : "LockedView/RequiredLevel"), show);
 				Assert.DoesNotContain("StatsView", show);
 			}
 			Assert.Contains(CS + "CharacterName: Chavo", game.Run("click " + CS + "Next", "frames 1", "show"));
@@ -60,11 +60,11 @@ public class MenuTests
 	{
 		using (var game = new Game("CharacterSelect"))
 		{
-			GameDataManager.Data.Xp = 100;
+			GameDataManager.Data.Coins = 200;
 			var show = game.Run("frames 1", "click " + CS + "Next", "frames 1", "show");
-			Assert.Contains(CS + "BuyUnlockView/Cost: 1000", show);
+			Assert.Contains(CS + "BuyUnlockView/Cost: 300", show);
 			Assert.Contains(CS + "BuyUnlockView/Buy [off]", show);
-			GameDataManager.Data.Coins = 1200;
+			GameDataManager.Data.Coins = 500;
 			show = game.Run("click " + CS + "Prev", "click " + CS + "Next", "frames 1", "show");
 			Assert.Contains(CS + "BuyUnlockView/Buy [on]", show);
 			show = game.Run("click " + CS + "BuyUnlockView/Buy", "frames 1", "show");
@@ -90,8 +90,8 @@ public class MenuTests
 			var chavo = GameAssets.Characters[0];
 			Assert.Equal(0.2f, Bar(CS + "StatsView/" + bar + "/Level"), 3);
 			var show = game.Run("click " + CS + "StatsView/" + bar + "/Upgrade", "frames 1", "show");
-			Assert.Contains(CS + "Coins: 300", show);
-			Assert.Contains(CS + "StatsView/" + bar + "/Cost: 400", show);
+			Assert.Contains(CS + "Coins: 400", show);
+			Assert.Contains(CS + "StatsView/" + bar + "/Cost: 250", show);
 			Assert.Equal(0.4f, Bar(CS + "StatsView/" + bar + "/Level"), 3);
 			var data = Data(Character.Chavo);
 			Assert.Equal(new[] { stat == Stat.Handle ? 2 : 1, stat == Stat.Speed ? 2 : 1, stat == Stat.Acceleration ? 2 : 1 },
@@ -119,11 +119,11 @@ public class MenuTests
 	{
 		using (var game = new Game("CharacterSelect"))
 		{
-			GameDataManager.Data.Coins = 100;
+			GameDataManager.Data.Coins = 50;
 			GameDataManager.Data.Xp = 2500;
 			game.Run("frames 1", "click " + CS + "StatsView/Speed/Upgrade", "seconds 1");
 			Assert.Contains(CS + "BuyPopsiclesNotification/Panel/Yes", game.Show());
-			Assert.Equal(100, GameDataManager.Data.Coins);
+			Assert.Equal(50, GameDataManager.Data.Coins);
 			Assert.Equal(1, Data(Character.Chavo).SpeedLevel);
 			game.Run("click " + CS + "BuyPopsiclesNotification/Panel/No", "seconds 1");
 			Assert.DoesNotContain("BuyPopsiclesNotification", game.Show());
