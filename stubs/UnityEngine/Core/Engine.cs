@@ -23,7 +23,8 @@ namespace UnityEngine
 		internal static readonly List<Exception> errors = new List<Exception>();
 		internal static AsyncOperation pendingLoad;
 		internal static bool quit;
-		internal static Action<string> missingScene = name => Console.WriteLine("no scene " + name + " is built");
+		internal static Action<string> missingScene;
+		static void PrintMissing(string name) { Console.WriteLine("no scene " + name + " is built"); }
 
 		internal static int NextOrder() { return ++orderCounter; }
 
@@ -31,7 +32,7 @@ namespace UnityEngine
 		{
 			objects.Clear(); pendingAwake.Clear(); destroys.Clear(); scenes.Clear(); records.Clear(); errors.Clear();
 			executionOrder.Clear();
-			pendingLoad = null; quit = false; loading = false; buildingPrefabs = false;
+			pendingLoad = null; quit = false; loading = false; buildingPrefabs = false; missingScene = PrintMissing;
 			Time.Reset(); Input.Reset(); Physics.Reset();
 			Application.Reset(); PlayerPrefs.DeleteAll();
 			AudioListener.volume = 1f; AudioListener.pause = false; Random.seed = 1;
