@@ -7,6 +7,19 @@ using UnityEngine.UI;
 
 public static class HudParts
 {
+	// The item slots' backgrounds and the prefab of an equipped item's icon.
+	public static void ItemArt(UIHUDView hud)
+	{
+		hud.EmptyItemBackground = Build.Sprite("Item Empty");
+		hud.UsableItemBackground = Build.Sprite("Item Usable");
+		hud.PowerUpItemPrefab = Build.Prefab(() =>
+		{
+			var item = Build.Ui<UIHUDPowerUpItem>("PowerUpItem", null);
+			item.Icon = Build.Add<Image>(item.gameObject);
+			return item;
+		});
+	}
+
 	public static void Hud()
 	{
 		var canvas = Build.Ui("HUD");
@@ -18,14 +31,7 @@ public static class HudParts
 		hud.CoinsText = Build.Text("Coins", root);
 		Build.Button("PauseButton", root, hud, "OnPauseClick");
 		Build.Button("TutorialButton", root, hud, "OnShowTutorialClick");
-		hud.EmptyItemBackground = Build.Sprite("Item Empty");
-		hud.UsableItemBackground = Build.Sprite("Item Usable");
-		hud.PowerUpItemPrefab = Build.Prefab(() =>
-		{
-			var item = Build.Ui<UIHUDPowerUpItem>("PowerUpItem", null);
-			item.Icon = Build.Add<Image>(item.gameObject);
-			return item;
-		});
+		ItemArt(hud);
 
 		var equipment = Build.Ui<UIView>("Equipment", root);
 		hud.EquipmentView = equipment;

@@ -121,14 +121,7 @@ public static partial class Scenes
 		hud.UseEquipItemButton = Build.Button("UseEquipItem", root, hud, "OnUsePowerUpClick");
 		hud.UsePickedItemButton = Build.Button("UsePickedItem", root, hud, "OnUsePickedPowerUpClick");
 		foreach (var button in new[] { hud.UseEquipItemButton, hud.UsePickedItemButton }) button.targetGraphic = Build.Add<Image>(button.gameObject);
-		hud.EmptyItemBackground = Build.Sprite("Item Empty");
-		hud.UsableItemBackground = Build.Sprite("Item Usable");
-		hud.PowerUpItemPrefab = Build.Prefab(() =>
-		{
-			var item = Build.Ui<UIHUDPowerUpItem>("PowerUpItem", null);
-			item.Icon = Build.Add<Image>(item.gameObject);
-			return item;
-		});
+		HudParts.ItemArt(hud);
 
 		var tutorial = Build.Ui<UITutorialView>("Tutorial", root);
 		tutorial.PositonText = Build.Text("Position", tutorial.transform);
