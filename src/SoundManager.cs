@@ -486,7 +486,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     }
 
 
-    public GameObject PlayVoices(GameObject source, string voiceList, float volume, int voiceIndex, int charIndex)
+    public GameObject PlayVoices(GameObject source, string voiceList, float volume, int voiceIndex, int charIndex = 0)
     {
         if (voiceSource != null && voiceSource.audio.isPlaying)
         {

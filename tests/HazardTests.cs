@@ -71,7 +71,7 @@ public class HazardTests
 			Assert.Equal(new[] { BaseKart.DriveMode.Boost, BaseKart.DriveMode.AirBoost, BaseKart.DriveMode.Fall, BaseKart.DriveMode.Drive }, seen);
 			Assert.True(top > 2);
 			Assert.True(Player.landingSparks.isPlaying);
-			Assert.Contains("Caida_Coche", Camera.main.GetComponentsInChildren<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name));
+			Assert.Contains("Caida_Coche", Camera.main.gameObject.GetComponentsInChildren<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name));
 		}
 	}
 

@@ -139,7 +139,7 @@ public class RaceTests
 	// What plays on the camera's pooled sound sources (engine, effects, voices).
 	static string[] Playing()
 	{
-		return Camera.main.GetComponentsInChildren<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).ToArray();
+		return Camera.main.gameObject.GetComponentsInChildren<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).ToArray();
 	}
 
 	[Fact]

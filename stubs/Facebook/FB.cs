@@ -14,39 +14,19 @@ public static class FB
 	{
 		internal string Id;
 		internal string Name;
-		internal readonly Dictionary<string, object> Fields = new Dictionary<string, object>();
-	}
-
-	// An app request that was sent.
-	internal sealed class SentRequest
-	{
-		internal string Id;
-		internal string Title;
-		internal string Message;
-		internal string Data;
-		internal string[] To;
 	}
 
 	// The local user whom Login signs in; the host may change these before signing in.
 	internal static string LocalUserId = "100000000000001";
 	internal static string LocalUserName = "Player";
 	internal static string LocalAccessToken = "local-access-token";
-	internal static readonly Dictionary<string, object> LocalUserFields = new Dictionary<string, object>();
 
 	// The local user's friends, in the order Facebook lists them.
 	internal static readonly List<Person> Friends = new List<Person>();
 
-	// What the person does in the login dialog: cancel it, or refuse some of the asked scopes.
-	internal static bool UserCancelsLogin;
-	internal static readonly HashSet<string> DeclinedScopes = new HashSet<string>();
-
-	// Every app request sent, by API or by AppRequest.
-	internal static readonly List<SentRequest> SentRequests = new List<SentRequest>();
-
 	static bool initialized;
 	static bool loggedIn;
 	static readonly List<string> granted = new List<string>();
-	static readonly List<string> declined = new List<string>();
 	static int requestCounter;
 
 	internal static Person AddFriend(string id, string name)
@@ -72,15 +52,10 @@ public static class FB
 		LocalUserId = "100000000000001";
 		LocalUserName = "Player";
 		LocalAccessToken = "local-access-token";
-		LocalUserFields.Clear();
 		Friends.Clear();
-		UserCancelsLogin = false;
-		DeclinedScopes.Clear();
-		SentRequests.Clear();
 		initialized = false;
 		loggedIn = false;
 		granted.Clear();
-		declined.Clear();
 		requestCounter = 0;
 	}
 
@@ -120,19 +95,11 @@ public static class FB
 		{
 			result = FBResult.Failed("FB.Init must be called before FB.Login");
 		}
-		else if (UserCancelsLogin)
-		{
-			Engine.Record("Facebook: sign-in cancelled");
-			result = FBResult.Ok(Json.Serialize(new Dictionary<string, object> { { "is_logged_in", loggedIn }, { "cancelled", true } }));
-		}
 		else
 		{
-			foreach (var name in (scope ?? "").Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
+			foreach (var name in (scope ?? "").Split(',').Select(s => s.Trim()).Where(s => s.Length > 0 && !granted.Contains(s)))
 			{
-				var refused = DeclinedScopes.Contains(name);
-				granted.Remove(name);
-				declined.Remove(name);
-				(refused ? declined : granted).Add(name);
+				granted.Add(name);
 			}
 			loggedIn = true;
 			Engine.Record("Facebook: signed in as " + LocalUserName + " (" + LocalUserId + ")");
@@ -141,8 +108,7 @@ public static class FB
 				{ "is_logged_in", true },
 				{ "user_id", LocalUserId },
 				{ "access_token", LocalAccessToken },
-				{ "granted_permissions", granted.ToList() },
-				{ "declined_permissions", declined.ToList() }
+				{ "granted_permissions", granted.ToList() }
 			}));
 		}
 		if (callback != null)
@@ -159,7 +125,6 @@ public static class FB
 		}
 		loggedIn = false;
 		granted.Clear();
-		declined.Clear();
 	}
 
 	public static void API(string query, Facebook.HttpMethod method, Action<FBResult> callback, Dictionary<string, string> formData = null)
@@ -180,7 +145,7 @@ public static class FB
 		}
 		else
 		{
-			result = SendRequest(message, to, maxRecipients, title, data);
+			result = SendRequest(message, to, maxRecipients, title);
 		}
 		if (callback != null)
 		{
@@ -236,9 +201,7 @@ public static class FB
 
 		if (method == Facebook.HttpMethod.GET && edge == null)
 		{
-			return FBResult.Ok(Json.Serialize(isLocal
-				? Describe(LocalUserId, LocalUserName, LocalUserFields, parameters)
-				: Describe(person.Id, person.Name, person.Fields, parameters)));
+			return FBResult.Ok(Json.Serialize(isLocal ? Describe(LocalUserId, LocalUserName) : Describe(person.Id, person.Name)));
 		}
 		if (method == Facebook.HttpMethod.GET && edge == "picture")
 		{
@@ -246,7 +209,7 @@ public static class FB
 		}
 		if (method == Facebook.HttpMethod.GET && edge == "friends" && isLocal)
 		{
-			var list = Friends.Select(f => (object)Describe(f.Id, f.Name, f.Fields, parameters)).ToList();
+			var list = Friends.Select(f => (object)Describe(f.Id, f.Name)).ToList();
 			return FBResult.Ok(Json.Serialize(new Dictionary<string, object>
 			{
 				{ "data", list },
@@ -255,19 +218,17 @@ public static class FB
 		}
 		if (method == Facebook.HttpMethod.GET && edge == "permissions" && isLocal)
 		{
-			var list = granted.Select(p => (object)Permission(p, "granted"))
-				.Concat(declined.Select(p => (object)Permission(p, "declined"))).ToList();
+			var list = granted.Select(p => (object)new Dictionary<string, object> { { "permission", p }, { "status", "granted" } }).ToList();
 			return FBResult.Ok(Json.Serialize(new Dictionary<string, object> { { "data", list } }));
 		}
 		if (method == Facebook.HttpMethod.POST && edge == "apprequests" && isLocal)
 		{
-			string message, to, title, data;
+			string message, to, title;
 			parameters.TryGetValue("message", out message);
 			parameters.TryGetValue("to", out to);
 			parameters.TryGetValue("title", out title);
-			parameters.TryGetValue("data", out data);
 			var recipients = string.IsNullOrEmpty(to) ? new string[0] : to.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray();
-			return SendRequest(message, recipients, 0, title ?? "", data ?? "");
+			return SendRequest(message, recipients, 0, title ?? "");
 		}
 		return Unsupported(method, path);
 	}
@@ -277,32 +238,10 @@ public static class FB
 		return FBResult.Failed("unsupported " + method + " request to '" + path + "'");
 	}
 
-	// The user's id, then the asked fields that the user has ("name" when none are asked).
-	static Dictionary<string, object> Describe(string id, string name, Dictionary<string, object> fields, Dictionary<string, string> parameters)
+	// The user's id and name: the only fields a user of this stand-in has.
+	static Dictionary<string, object> Describe(string id, string name)
 	{
-		string asked;
-		if (!parameters.TryGetValue("fields", out asked) || string.IsNullOrEmpty(asked))
-		{
-			asked = "name";
-		}
-		var answer = new Dictionary<string, object> { { "id", id } };
-		foreach (var field in asked.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
-		{
-			if (field == "name")
-			{
-				answer["name"] = name;
-			}
-			else if (fields.ContainsKey(field))
-			{
-				answer[field] = fields[field];
-			}
-		}
-		return answer;
-	}
-
-	static Dictionary<string, object> Permission(string name, string status)
-	{
-		return new Dictionary<string, object> { { "permission", name }, { "status", status } };
+		return new Dictionary<string, object> { { "id", id }, { "name", name } };
 	}
 
 	// A blank placeholder picture, sized as asked (Facebook's "type" sizes, or width and height).
@@ -340,7 +279,7 @@ public static class FB
 		return new Texture { name = "facebook picture of " + id, width = width, height = height };
 	}
 
-	static FBResult SendRequest(string message, string[] to, int maxRecipients, string title, string data)
+	static FBResult SendRequest(string message, string[] to, int maxRecipients, string title)
 	{
 		if (string.IsNullOrEmpty(message))
 		{
@@ -361,21 +300,12 @@ public static class FB
 			return FBResult.Failed("'" + stranger + "' is not a friend of this user");
 		}
 		requestCounter++;
-		var request = new SentRequest
-		{
-			Id = (1000000000 + requestCounter).ToString(CultureInfo.InvariantCulture),
-			Title = title,
-			Message = message,
-			Data = data,
-			To = recipients
-		};
-		SentRequests.Add(request);
 		var names = recipients.Select(r => Friends.First(f => f.Id == r).Name);
 		Engine.Record("Facebook: app request" + (string.IsNullOrEmpty(title) ? "" : " \"" + title + "\"")
 			+ " sent to " + string.Join(", ", names) + ": " + message);
 		return FBResult.Ok(Json.Serialize(new Dictionary<string, object>
 		{
-			{ "request", request.Id },
+			{ "request", (1000000000 + requestCounter).ToString(CultureInfo.InvariantCulture) },
 			{ "to", recipients.ToList() }
 		}));
 	}

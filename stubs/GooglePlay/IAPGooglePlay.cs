@@ -1,8 +1,7 @@
 // Stand-in for the in-app purchase plug-in's IAPGooglePlay and IAPListener (Google Play billing, not rebuilt):
-// billing answers unpaid. Init answers Success; price lists and payments answer Error, unless a test itself
-// turns on paid answers.
+// billing answers unpaid. Init answers Success; price lists answer Error, and payments too, unless a test
+// itself turns on paid answers.
 using System.Collections.Generic;
-using System.Linq;
 using Facebook.MiniJSON;
 using UnityEngine;
 
@@ -21,12 +20,6 @@ public static class IAPGooglePlay
 	// Off: billing answers unpaid. Only a test's own code turns this on; the player never does.
 	internal static bool PaidAnswersForTests;
 
-	// The prices billing gives with paid answers, by product id.
-	internal static readonly Dictionary<string, string> PricesForTests = new Dictionary<string, string>();
-
-	// Products paid for (paid answers only), in order.
-	internal static readonly List<string> Purchases = new List<string>();
-
 	static IAPListener listener;
 
 	public static void Init(IAPListener iapListener)
@@ -41,34 +34,16 @@ public static class IAPGooglePlay
 
 	public static void GetItemList(string ids)
 	{
-		var products = (ids ?? "").Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
-		string answer;
-		if (PaidAnswersForTests && listener != null && products.Count > 0 && products.All(p => PricesForTests.ContainsKey(p)))
-		{
-			answer = Json.Serialize(new Dictionary<string, object>
-			{
-				{ "code", "Success" },
-				{ "items", products.Select(p => (object)new Dictionary<string, object> { { "product", p }, { "price", PricesForTests[p] } }).ToList() }
-			});
-		}
-		else
-		{
-			answer = Code("Error");
-		}
-		Engine.Record("Google Play billing: prices of " + string.Join(",", products) + " answered " + (answer == Code("Error") ? "Error" : "Success"));
+		Engine.Record("Google Play billing: prices of " + ids + " answered Error");
 		if (listener != null)
 		{
-			listener.OnGetItem(answer);
+			listener.OnGetItem(Code("Error"));
 		}
 	}
 
 	public static void Pay(string productId)
 	{
 		var paid = PaidAnswersForTests && listener != null && !string.IsNullOrEmpty(productId);
-		if (paid)
-		{
-			Purchases.Add(productId);
-		}
 		Engine.Record("Google Play billing: purchase of " + productId + " answered " + (paid ? "Success" : "Error"));
 		if (listener != null)
 		{
@@ -76,12 +51,10 @@ public static class IAPGooglePlay
 		}
 	}
 
-	// Back to unpaid answers with no listener and no purchases.
+	// Back to unpaid answers with no listener.
 	internal static void Reset()
 	{
 		PaidAnswersForTests = false;
-		PricesForTests.Clear();
-		Purchases.Clear();
 		listener = null;
 	}
 

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms.ILocalUser (Unity's social API, backed by
 // Google Play Games, not rebuilt): sign-in succeeds; scores and the screens opened are recorded for the host.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.SocialPlatforms
 {
@@ -42,17 +41,7 @@ namespace UnityEngine
 			}
 		}
 
-		// A score sent to a leaderboard.
-		internal sealed class ReportedScore
-		{
-			internal string Leaderboard;
-			internal long Score;
-		}
-
 		static readonly LocalUser user = new LocalUser();
-
-		// Every score reported, in order.
-		internal static readonly List<ReportedScore> ReportedScores = new List<ReportedScore>();
 
 		public static ILocalUser localUser
 		{
@@ -64,7 +53,6 @@ namespace UnityEngine
 			var sent = user.signedIn;
 			if (sent)
 			{
-				ReportedScores.Add(new ReportedScore { Leaderboard = board, Score = score });
 				Engine.Record("Google Play Games: score " + score + " reported to " + board);
 			}
 			else
@@ -96,11 +84,10 @@ namespace UnityEngine
 			Engine.Record(user.signedIn ? "Google Play Games: leaderboards screen opened" : "Google Play Games: leaderboards screen not opened (not signed in)");
 		}
 
-		// Signs out and forgets the reported scores.
+		// Signs out.
 		internal static void Reset()
 		{
 			user.signedIn = false;
-			ReportedScores.Clear();
 		}
 	}
 }

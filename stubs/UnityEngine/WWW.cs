@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		// Where every request goes instead of the host the game names.
 		internal static string BaseUrl = DefaultBaseUrl();
@@ -16,7 +16,6 @@ namespace UnityEngine
 		readonly string url;
 		volatile bool done;
 		string body = "";
-		string failure;
 
 		public WWW(string url)
 		{
@@ -38,16 +37,6 @@ namespace UnityEngine
 		public string text
 		{
 			get { return done ? body : ""; }
-		}
-
-		// Why the fetch failed, or null.
-		public string error
-		{
-			get { return done ? failure : null; }
-		}
-
-		public void Dispose()
-		{
 		}
 
 		// The default base: the WWW_BASE_URL environment variable, else a server on this machine.
@@ -86,21 +75,15 @@ namespace UnityEngine
 			{
 				using (var response = await client.GetAsync(url).ConfigureAwait(false))
 				{
-					var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 					if (response.IsSuccessStatusCode)
 					{
-						body = content;
-					}
-					else
-					{
-						failure = (int)response.StatusCode + " " + response.ReasonPhrase;
+						body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 					}
 				}
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				failure = e is TaskCanceledException ? "the request timed out" : e.Message;
-				body = "";
+				// A failed fetch leaves the text empty.
 			}
 			done = true;
 		}

@@ -246,13 +246,13 @@ kartScript.StartCoroutine(kartScript.KartBounceAnimation(dir, Vector3.Reflect((c
 	
 	if(impactWallSound == null || !impactWallSound.audio.isPlaying){
 	collisionIndex = SetExclusiveIndex(collisionIndex, 0, 5);
-	impactWallSound = SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Collision", SoundManager.Instance.highVolume, collisionIndex, 0);	
+	impactWallSound = SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Collision", SoundManager.Instance.highVolume, collisionIndex);	
 	}
 }
 }
 if(tTag == "ObstacleStage" && kartScript.driveMode != BaseKart.DriveMode.HardHit && !noObstacleCollision && !kartScript.isCohete && !kartScript.isAlgodon){
 punchedIndex = SetExclusiveIndex(punchedIndex, 0, 5);
-	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex, 0);
+	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex);
 	SoundManager.Instance.ReplaceClip(Camera.main.gameObject, "Crash_Impact_Wall", false, SoundManager.Instance.highVolume);
   kartScript.StartCoroutine(kartScript.HardHitAimation());
   kartScript.driveMode = BaseKart.DriveMode.HardHit;
@@ -403,7 +403,7 @@ kartScript.anim.CrossFadeQueued(accelLoop, 0.1f, QueueMode.PlayNow);
 
 
 saltoIndex = SetExclusiveIndex(saltoIndex, 0, 5);
-SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Salto", SoundManager.Instance.midVolume, saltoIndex, 0);
+SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Salto", SoundManager.Instance.midVolume, saltoIndex);
 
 }
 if(kartScript != null && kartScript.driveMode == BaseKart.DriveMode.Fall && tTransform.name == "Landing")
@@ -449,10 +449,10 @@ if(tTransform.name == "FinishLine")
 			if(kartScript.midLap || rankScript.lap == 0){
 			rankScript.lap++;
 				if(rankScript.lap == RaceManager.Instance.raceLaps -1 && RaceManager.Instance.raceLaps == 3){
-				SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Meta2", SoundManager.Instance.midVolume, 0, 0);
+				SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Meta2", SoundManager.Instance.midVolume, 0);
 				} else if(RaceManager.Instance.raceLaps != 1 &&  rankScript.lap == RaceManager.Instance.raceLaps){
 				Debug.Log("ultima :: " + RaceManager.Instance.raceLaps);
-				SoundManager.Instance.PlayVoices(Camera.main.gameObject, "MetaFinal", SoundManager.Instance.midVolume, 0, 0);
+				SoundManager.Instance.PlayVoices(Camera.main.gameObject, "MetaFinal", SoundManager.Instance.midVolume, 0);
 				}
 
 			kartScript.midLap = false;
@@ -507,7 +507,7 @@ kartScript.isCol = true;
 	}else{
 	
 	punchedIndex = SetExclusiveIndex(punchedIndex, 0, 5);
-	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex, 0);
+	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex);
 
 	NewObjectPoolerScript.current.ReturnPooledObject(tTransform.gameObject, true);
 
@@ -531,7 +531,7 @@ kartScript.isCol = true;
 	}else{
 	
 	punchedIndex = SetExclusiveIndex(punchedIndex, 0, 5);
-	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex, 0);
+	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex);
 	StartCoroutine(kartScript.Pinata());
 	NewObjectPoolerScript.current.ReturnPooledObject(tTransform.gameObject, true);
 
@@ -544,7 +544,7 @@ if(tTransform.name == "periodico" && !kartScript.isCanica){
 	}else{
 		
 	punchedIndex = SetExclusiveIndex(punchedIndex, 0, 5);
-	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex, 0);
+	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex);
 
 	StartCoroutine(kartScript.Periodico());
 	NewObjectPoolerScript.current.ReturnPooledObject(tTransform.gameObject, true);
@@ -565,7 +565,7 @@ if(p != null && p.controller.transform != cachedTransform){
 	}else{
 		
 	punchedIndex = SetExclusiveIndex(punchedIndex, 0, 5);
-	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex, 0);
+	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex);
 	NewObjectPoolerScript.current.ReturnPooledObject(tTransform.gameObject);
 	StartCoroutine(kartScript.Pelota());
 	}
@@ -587,7 +587,7 @@ StartCoroutine(kartScript.SpeedStrip(s.boostSpeed, s.boostTime));
 }
 if(tTag == "Light" && kartScript.driveMode != BaseKart.DriveMode.HardHit && !noObstacleCollision && !kartScript.isCohete && !kartScript.isAlgodon){
 punchedIndex = SetExclusiveIndex(punchedIndex, 0, 5);
-	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex, 0);
+	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpeado", SoundManager.Instance.midVolume, punchedIndex);
   StartCoroutine(kartScript.HardHitAimation());
   kartScript.driveMode = BaseKart.DriveMode.HardHit;
   StartCoroutine(ObstacleTimer());
@@ -695,7 +695,7 @@ aiControlScript.isCol = true;
 	
 	if(RaceManager.Instance.kartScriptMain.whoPlayerHit != null && RaceManager.Instance.kartScriptMain.whoPlayerHit == tTransform){
 	punchIndex = SetExclusiveIndex(punchIndex, 0, 5);
-	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpe", SoundManager.Instance.midVolume, punchIndex, 0);
+	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpe", SoundManager.Instance.midVolume, punchIndex);
 	}
 
 	NewObjectPoolerScript.current.ReturnPooledObject(tTransform.gameObject, true);
@@ -719,7 +719,7 @@ aiControlScript.isCol = true;
 	
 			if(RaceManager.Instance.kartScriptMain.whoPlayerHit != null && RaceManager.Instance.kartScriptMain.whoPlayerHit == tTransform){
 			punchIndex = SetExclusiveIndex(punchIndex, 0, 5);
-			SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpe", SoundManager.Instance.midVolume, punchIndex, 0);
+			SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpe", SoundManager.Instance.midVolume, punchIndex);
 			}
 
 	NewObjectPoolerScript.current.ReturnPooledObject(tTransform.gameObject, true);
@@ -736,7 +736,7 @@ Debug.Log("periodico1");
 	
 	if(RaceManager.Instance.kartScriptMain.whoPlayerHit != null && RaceManager.Instance.kartScriptMain.whoPlayerHit == tTransform){
 	punchIndex = SetExclusiveIndex(punchIndex, 0, 5);
-	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpe", SoundManager.Instance.midVolume, punchIndex, 0);
+	SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpe", SoundManager.Instance.midVolume, punchIndex);
 	}
 
 
@@ -761,7 +761,7 @@ if(p != null && p.controller.transform != cachedTransform){
 			SoundManager.Instance.PlaySounds(cachedTransform.gameObject, "Pelota2", SoundManager.Instance.highVolume, false);
 			aiControlScript.pelotaHit = NewObjectPoolerScript.current.GetPooledObject("PelotaExplosion", cachedTransform.TransformPoint(0f, 0.5f, 10f), cachedTransform.rotation, false, cachedTransform);
 			punchIndex = SetExclusiveIndex(punchIndex, 0, 5);
-			SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpe", SoundManager.Instance.midVolume, punchIndex, 0);
+			SoundManager.Instance.PlayVoices(Camera.main.gameObject, "Golpe", SoundManager.Instance.midVolume, punchIndex);
 		}
 	NewObjectPoolerScript.current.ReturnPooledObject(tTransform.gameObject);
 	StartCoroutine(aiControlScript.Pelota());

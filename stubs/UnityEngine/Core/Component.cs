@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Component (Unity engine API, not rebuilt): the part of a GameObject.
-using System;
 
 namespace UnityEngine
 {
@@ -12,11 +11,7 @@ namespace UnityEngine
 		public string tag { get { return gameObjectField.tag; } set { gameObjectField.tag = value; } }
 
 		public T GetComponent<T>() { return gameObjectField.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObjectField.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObjectField.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>()
 		{
 			for (var t = transform; t != null; t = t.parent)
@@ -29,12 +24,7 @@ namespace UnityEngine
 		public bool CompareTag(string tag) { return gameObjectField.tag == tag; }
 
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 	}
 
 	public class Behaviour : Component

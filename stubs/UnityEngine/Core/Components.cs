@@ -1,6 +1,5 @@
 // Stand-in for Unity's audio, animation, particle, camera, renderer and canvas components (the engine is not
 // rebuilt): plain state that stays true to what was done, for the scripts to read back.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,7 +46,6 @@ namespace UnityEngine
 		public string name { get; internal set; }
 		public float length { get; internal set; }
 		public WrapMode wrapMode { get; set; }
-		public float speed { get; set; } = 1f;
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
@@ -82,10 +80,8 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isPlaying { get { Advance(); return current != null && !Done(current, started); } }
 		public bool IsPlaying(string name) { Advance(); return current == name && !Done(current, started); }
 
-		public bool Play() { return current != null && Play(current); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 		public bool Play(string animation, PlayMode mode)
 		{
@@ -95,11 +91,8 @@ namespace UnityEngine
 			queue.Clear();
 			return true;
 		}
-		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
 		public AnimationState PlayQueued(string animation, QueueMode queueMode, PlayMode mode)
 		{
 			if (!clips.ContainsKey(animation)) return null;
@@ -110,7 +103,6 @@ namespace UnityEngine
 		}
 		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return PlayQueued(animation, queue, mode); }
-		public void Stop() { current = null; queue.Clear(); }
 		public void Sample() { }
 	}
 
@@ -121,7 +113,6 @@ namespace UnityEngine
 		public bool isPaused { get; private set; }
 		public bool enableEmission { get; set; } = true;
 		public int maxParticles { get; set; } = 1000;
-		public bool loop { get; set; } = true;
 		public void Play() { playing = true; isPaused = false; }
 		public void Stop() { playing = false; isPaused = false; }
 		public void Pause() { playing = false; isPaused = true; }
@@ -131,8 +122,6 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public float farClipPlane { get; set; } = 1000f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float fieldOfView { get; set; } = 60f;
 		public static Camera main
 		{
 			get
@@ -146,7 +135,6 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public Material material { get; set; }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 
 	public sealed class MeshRenderer : Renderer { }
@@ -155,15 +143,12 @@ namespace UnityEngine
 
 	public sealed class CanvasGroup : Component
 	{
-		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	public sealed class CanvasRenderer : Component
 	{
 		public float alpha { get; private set; } = 1f;
 		public void SetAlpha(float alpha) { this.alpha = alpha; }
-		public float GetAlpha() { return alpha; }
 	}
 }

@@ -23,10 +23,7 @@ namespace UnityEngine
 	{
 		internal string scene;
 		internal bool done;
-		internal float progressValue;
 		public bool allowSceneActivation { get; set; } = true;
-		public bool isDone { get { return done; } }
-		public float progress { get { return progressValue; } }
 		internal override bool keepWaiting { get { return !done; } }
 	}
 
@@ -44,7 +41,6 @@ namespace UnityEngine
 		}
 
 		internal override bool keepWaiting { get { return !finished; } }
-		internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
 		internal void Stop() { finished = true; stack.Clear(); owner.coroutines.Remove(this); }
 
 		internal int steppedFrame = -1;

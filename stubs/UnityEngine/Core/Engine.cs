@@ -39,7 +39,6 @@ namespace UnityEngine
 		}
 
 		internal static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
-		internal static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
 		internal static void Register(GameObject go) { objects.Add(go); }
 		internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => g.inScene).ToList(); }
@@ -83,7 +82,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		internal static bool Has(Behaviour b, string name) { return b is MonoBehaviour && Message(b.GetType(), name) != null; }
 
 		internal static void Send(Behaviour b, string name, object arg = null)
 		{
@@ -252,11 +250,7 @@ namespace UnityEngine
 				destroys.Remove(d);
 				DestroyNow(d.Key);
 			}
-			if (pendingLoad != null)
-			{
-				if (pendingLoad.allowSceneActivation) Load(pendingLoad);
-				else pendingLoad.progressValue = 0.9f;
-			}
+			if (pendingLoad != null && pendingLoad.allowSceneActivation) Load(pendingLoad);
 		}
 
 		static void Load(AsyncOperation op)
@@ -285,7 +279,6 @@ namespace UnityEngine
 					Awake(b);
 					if (b.isActiveAndEnabled) Enable(b);
 				}
-			op.progressValue = 1f;
 			op.done = true;
 		}
 
@@ -304,7 +297,6 @@ namespace UnityEngine
 				if (b.awoken && !b.destroyed) Send(b, message, arg);
 		}
 
-		internal static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
 
 		internal static void Quit()
 		{

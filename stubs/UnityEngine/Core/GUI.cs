@@ -6,9 +6,6 @@ namespace UnityEngine
 {
 	public sealed class GUIStyle
 	{
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { }
-		public int fontSize { get; set; }
 	}
 
 	public class GUI

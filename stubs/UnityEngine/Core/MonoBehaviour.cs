@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.MonoBehaviour (Unity engine API, not rebuilt): coroutines, Invoke, print.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -10,8 +9,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<KeyValuePair<string, float>> invokes = new List<KeyValuePair<string, float>>();
 
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			var co = new Coroutine(this, routine);
@@ -19,14 +16,10 @@ namespace UnityEngine
 			co.Step();
 			return co;
 		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-		public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.ToArray()) if (c.Runs(routine)) c.Stop(); }
 		public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
 
 		public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
 		public void CancelInvoke() { invokes.Clear(); }
-		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
-		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.Key == methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

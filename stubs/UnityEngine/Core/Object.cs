@@ -38,7 +38,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			Engine.QueueDestroy(obj, Time.time + t);
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -46,7 +45,6 @@ namespace UnityEngine
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone.Instantiate(original, null, null); }
-		public static Object Instantiate(Object original) { return Clone.Instantiate(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone.Instantiate(original, position, rotation); }
 
 		public static Object[] FindObjectsOfType(Type type)
@@ -58,7 +56,6 @@ namespace UnityEngine
 			return array;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 	}
 }

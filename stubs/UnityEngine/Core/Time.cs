@@ -11,8 +11,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get { return frameSeconds * _timeScale; } }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get { return _timeScale; } set { _timeScale = value < 0 ? 0 : value; } }
 

@@ -17,28 +17,7 @@ namespace UnityEngine
         public float xMax => m_X + m_Width;
         public float yMax => m_Y + m_Height;
 
-        public Vector2 center
-        {
-            get => new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f);
-            set { m_X = value.x - m_Width / 2f; m_Y = value.y - m_Height / 2f; }
-        }
-
-        public Vector2 position
-        {
-            get => new Vector2(m_X, m_Y);
-            set { m_X = value.x; m_Y = value.y; }
-        }
-
-        public Vector2 size
-        {
-            get => new Vector2(m_Width, m_Height);
-            set { m_Width = value.x; m_Height = value.y; }
-        }
-
         public bool Contains(Vector2 point) =>
-            point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-
-        public bool Contains(Vector3 point) =>
             point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.EventSystems (Unity engine API, not rebuilt): UIBehaviour, the click and submit
-// handlers and their event data; the host's touch on a UI object is delivered as Unity's event system would.
+// Stand-in for UnityEngine.EventSystems (Unity engine API, not rebuilt): UIBehaviour, the click handler and its
+// event data; the host's touch on a UI object is delivered as Unity's event system would.
 using System;
 using System.Linq;
 
@@ -13,7 +13,6 @@ namespace UnityEngine.EventSystems
 		protected virtual void OnEnable() { }
 		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
 
 		public virtual bool IsActive() { return isActiveAndEnabled; }
 		public bool IsDestroyed() { return this == null; }
@@ -47,12 +46,6 @@ namespace UnityEngine.EventSystems
 		{
 			var data = new PointerEventData { button = button };
 			return Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
-		}
-
-		internal static GameObject Submit(GameObject target)
-		{
-			var data = new BaseEventData();
-			return Send<ISubmitHandler>(target, h => h.OnSubmit(data));
 		}
 
 		static GameObject Send<T>(GameObject target, Action<T> deliver) where T : class, IEventSystemHandler

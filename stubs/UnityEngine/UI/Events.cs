@@ -32,9 +32,6 @@ namespace UnityEngine.Events
 		// The types of the event's own arguments (for dynamic binding of persistent calls).
 		internal abstract Type[] EventArgumentTypes { get; }
 
-		internal int persistentCallCount { get { return persistentCalls.Count; } }
-		internal int listenerCount { get { return listeners.Count; } }
-
 		// Wires target.methodName(args) as the scene file would; with no args on an event with an argument,
 		// a method taking that argument gets the event's value (Unity's dynamic binding).
 		internal void AddPersistentListener(Object target, string methodName, params object[] args)
@@ -45,8 +42,6 @@ namespace UnityEngine.Events
 				throw new ArgumentException("no method " + target.GetType().Name + "." + methodName + " fits the arguments (" + string.Join(", ", args.Select(a => a == null ? "null" : a.GetType().Name)) + ")");
 			persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, arguments = args });
 		}
-
-		internal void RemoveAllPersistentListeners() { persistentCalls.Clear(); }
 
 		internal void Run(object[] eventArgs, Action<Delegate> runListener)
 		{
@@ -103,9 +98,6 @@ namespace UnityEngine.Events
 
 		internal override Type[] EventArgumentTypes { get { return Type.EmptyTypes; } }
 
-		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.RemoveAll(d => d.Equals(call)); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { Run(new object[0], d => ((UnityAction)d)()); }
 	}
 
@@ -117,8 +109,6 @@ namespace UnityEngine.Events
 		internal override Type[] EventArgumentTypes { get { return new[] { typeof(T0) }; } }
 
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { listeners.RemoveAll(d => d.Equals(call)); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke(T0 arg0) { Run(new object[] { arg0 }, d => ((UnityAction<T0>)d)(arg0)); }
 	}
 }

@@ -69,7 +69,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent
@@ -94,7 +94,5 @@ namespace UnityEngine.UI
 			if (eventData.button != PointerEventData.InputButton.Left) return;
 			Press();
 		}
-
-		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
 	}
 }

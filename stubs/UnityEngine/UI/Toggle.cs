@@ -2,13 +2,12 @@
 // keeping one toggle on, onValueChanged, and the checkmark graphic's alpha; no colour transitions.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler, ICanvasElement
+	public class Toggle : Selectable, IPointerClickHandler, ICanvasElement
 	{
 		public enum ToggleTransition { None = 0, Fade = 1 }
 
@@ -89,8 +88,6 @@ namespace UnityEngine.UI
 			Flip();
 		}
 
-		public virtual void OnSubmit(BaseEventData eventData) { Flip(); }
-
 		// Unity rebuilds only in the editor; a player does nothing here.
 		public virtual void Rebuild(CanvasUpdate executing) { }
 	}
@@ -115,14 +112,5 @@ namespace UnityEngine.UI
 		public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
 		public void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
 		public bool AnyTogglesOn() { return m_Toggles.Exists(t => t.isOn); }
-		public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
-
-		public void SetAllTogglesOff()
-		{
-			var keep = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			try { foreach (var t in m_Toggles.ToArray()) t.isOn = false; }
-			finally { m_AllowSwitchOff = keep; }
-		}
 	}
 }

@@ -5,8 +5,6 @@ public class BaseCamera : OptimizedGameObject
 {
 	[HideInInspector]
 	public bool faded;
-	[HideInInspector]
-	public float fadeAlpha;
 
 	public void FadeOut(float seconds)
 	{
@@ -17,13 +15,7 @@ public class BaseCamera : OptimizedGameObject
 
 	private IEnumerator Fade(float seconds)
 	{
-		for (float t = 0; t < seconds; t += Time.deltaTime)
-		{
-			fadeAlpha = t / seconds;
-			yield return null;
-		}
-
-		fadeAlpha = 1f;
+		yield return new WaitForSeconds(seconds);
 		faded = true;
 	}
 
