@@ -37,15 +37,13 @@ public class CupsShopTests
 	// Cups' start button: the lobby of the shown cup, its opening played.
 	static void Start(Game game) { Do(game, "click " + Mine + "StartTournament", "frames 1", "seconds 3"); }
 
-	// OK to the race, then the data a won race leaves (as UIVictoryView), then back to the lobby.
+	// OK to the race, won there by the race HUD's victory view (as the test scene's Win opens it), whose Retry
+	// goes back to the lobby.
 	static void WinRace(Game game)
 	{
-		Asked(game, Lobby + "StartRaceButton");
-		GameDataManager.Data.Xp += GameDataManager.Settings.Cup.GetCurrentRace().XP;
-		GameDataManager.Data.CupProgress.Progress++;
-		GameDataManager.Data.CupProgress.Pending = true;
-		Loader.LoadLevel("Tournament", false);
-		Do(game, "frames 1", "seconds 7");
+		Do(game, "click " + Lobby + "StartRaceButton", "frames 2");
+		UIHUDView.Instance.VictoryView.ShowNotification(null);
+		Do(game, "click HUD/VictoryView/Panel/Retry", "frames 1", "seconds 7");
 	}
 
 	// All four races, then the cup-won prompt's OK, which opens Cups.

@@ -2,44 +2,18 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Races;
 
 public class HazardTests
 {
-	// A stage reached from Home with the tutorial done, past the countdown and the start boost when asked.
-	static Game Race(string stage = "Castillo", string device = null, float seconds = 4.5f)
-	{
-		UnityEngine.Random.seed = 1;
-		var game = new Game("Home", device: device);
-		game.Run("frames 1");
-		GameDataManager.Data.Tutorial = true;
-		game.Host.Load(stage);
-		game.Run("seconds " + seconds);
-		return game;
-	}
-
-	static KartControl Player { get { return RaceManager.Instance.kartScriptMain; } }
-
-	static void Place(BaseKart kart, float x, float z, float yaw, float y = 1)
-	{
-		kart.transform.position = new Vector3(x, y, z);
-		kart.transform.rotation = Quaternion.Euler(0, yaw, 0);
-		kart.dir = kart.transform.forward;
-	}
-
-	static bool Until(Game game, Func<bool> done, int frames = 30)
-	{
-		for (var f = 0; f < frames && !done(); f++) game.Run("frames 1");
-		return done();
-	}
-
 	[Fact]
 	public void ASpeedStripBoostsAKartForItsTime()
 	{
-		using (var game = Race())
+		using (var game = Started())
 		{
 			var rival = RaceManager.Instance.aiControlScripts[0];
-			Place(Player, -24, 75, 90);
-			Place(rival, -24, 70, 90);
+			Place(Player, new Vector3(-24, 1, 75), 90);
+			Place(rival, new Vector3(-24, 1, 70), 90);
 			Player.speed = Player.iniMaxSpeed;
 			Assert.True(Until(game, () => Player.speedStripBoost && rival.speedStripBoost, 10));
 			Assert.Equal(45, Player.maxSpeed);
@@ -56,9 +30,9 @@ public class HazardTests
 	[Fact]
 	public void AKartOverTheJumpFliesAndLands()
 	{
-		using (var game = Race())
+		using (var game = Started())
 		{
-			Place(Player, 40, -70, 270);
+			Place(Player, new Vector3(40, 1, -70), 270);
 			var seen = new System.Collections.Generic.List<BaseKart.DriveMode>();
 			var top = 0f;
 			Until(game, () =>
@@ -71,16 +45,16 @@ public class HazardTests
 			Assert.Equal(new[] { BaseKart.DriveMode.Boost, BaseKart.DriveMode.AirBoost, BaseKart.DriveMode.Fall, BaseKart.DriveMode.Drive }, seen);
 			Assert.True(top > 2);
 			Assert.True(Player.landingSparks.isPlaying);
-			Assert.Contains("Caida_Coche", Camera.main.gameObject.GetComponentsInChildren<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name));
+			Assert.Contains("Caida_Coche", Playing());
 		}
 	}
 
 	[Fact]
 	public void SlowGroundHalvesTheSpeedAndCancelsTheBoost()
 	{
-		using (var game = Race())
+		using (var game = Started())
 		{
-			Place(Player, 94, 25, 180);
+			Place(Player, new Vector3(94, 1, 25), 180);
 			Player.boost = true;
 			game.Run("frames 2");
 			Assert.False(Player.boost);
@@ -93,11 +67,11 @@ public class HazardTests
 	[Fact]
 	public void TouchingTheKillVolumeRestartsTheRace()
 	{
-		using (var game = Race())
+		using (var game = Started())
 		{
 			var manager = RaceManager.Instance;
 			var kart = Player;
-			Place(Player, 0, 0, 0, -22);
+			Player.transform.position = new Vector3(0, -22, 0);
 			game.Run("frames 1");
 			Assert.True(manager == null);
 			Assert.True(kart == null);
@@ -113,12 +87,12 @@ public class HazardTests
 	[Fact]
 	public void RiosLightningStrikesInTurnAndFlipsTheKartItHits()
 	{
-		using (var game = Race("Rio"))
+		using (var game = Started(stage: "Rio"))
 		{
 			// 4.5 s in: the second strike's turn (3 s each). A kart driving into it flips.
 			Assert.Equal(2, Striking);
 			Assert.Equal(1, Strikes.Count(c => c.enabled));
-			Place(Player, 75, 16, 180);
+			Place(Player, new Vector3(75, 1, 16), 180);
 			game.Run("frames 2");
 			Assert.Equal(BaseKart.DriveMode.HardHit, Player.driveMode);
 			Assert.True(Player.anim.IsPlaying("Chavo impacto"));
@@ -142,7 +116,7 @@ public class HazardTests
 	[Fact]
 	public void TheLightningWaitsWhileTheRaceIsPaused()
 	{
-		using (var game = Race("Rio", seconds: 2))
+		using (var game = Started(stage: "Rio", seconds: 2))
 		{
 			game.Run("click HUD/PauseButton", "seconds 3");
 			Assert.Equal(1, Striking);
@@ -154,7 +128,7 @@ public class HazardTests
 	[Fact]
 	public void FeriasGeyserSpoutsEveryOtherTurnAndFlipsTheKartItHits()
 	{
-		using (var game = Race("Feria"))
+		using (var game = Started(stage: "Feria"))
 		{
 			var geyser = GameObject.Find("Geiser");
 			var jet = GameObject.Find("Geiser/geiser").particleSystem;
@@ -167,7 +141,7 @@ public class HazardTests
 			Assert.True(jet.enableEmission);
 			Assert.Equal(new Vector3(0, 6, 0), smoke.localPosition);
 			Assert.True(geyser.audio.isPlaying);
-			Place(Player, 8, 75, 90);
+			Place(Player, new Vector3(8, 1, 75), 90);
 			Assert.True(Until(game, () => Player.driveMode == BaseKart.DriveMode.HardHit, 10));
 			Assert.True(Player.anim.IsPlaying("Chavo impacto"));
 			// Paused, it keeps its turn; 3 s of race after it spouted it goes quiet.
@@ -182,7 +156,7 @@ public class HazardTests
 	[Fact]
 	public void TheSceneryMovesShipsUmbrellasRaysWheelsAndTheLoadingSpinner()
 	{
-		using (var game = Race("Chavopulco", seconds: 5))
+		using (var game = Started(stage: "Chavopulco", seconds: 5))
 		{
 			var ship = GameObject.Find("Barco1").transform;
 			var umbrella = GameObject.Find("Sombrilla1").transform;
@@ -229,12 +203,12 @@ public class HazardTests
 	[Fact]
 	public void AToasterPhoneGetsTheReducedParticles()
 	{
-		using (var game = Race(device: "GT-S5360"))
+		using (var game = Started(device: "GT-S5360"))
 		{
 			Assert.True(DeviceIDManager.Instance.toaster);
 			Assert.Equal(40, Player.wind.maxParticles);
 			Assert.All(RaceManager.Instance.competitors, k => Assert.False(k.GetComponent<BaseKart>().fullParticlesOn));
-			Place(Player, -24, 75, 90);
+			Place(Player, new Vector3(-24, 1, 75), 90);
 			Assert.True(Until(game, () => Player.speedStripBoost, 10));
 			Assert.False(Player.boostPart.isPlaying);
 		}
@@ -244,14 +218,14 @@ public class HazardTests
 	public void TheDeviceModelPicksTheTier()
 	{
 		// A low-end phone: the wind at 100 particles, no full particles on any kart; other phones: all of them.
-		using (var game = Race(device: "XT1032", seconds: 0.1f))
+		using (var game = Started(device: "XT1032", seconds: 0.1f))
 		{
 			Assert.True(DeviceIDManager.Instance.lowEndDevice);
 			Assert.False(DeviceIDManager.Instance.toaster);
 			Assert.Equal(100, Player.wind.maxParticles);
 			Assert.All(RaceManager.Instance.competitors, k => Assert.False(k.GetComponent<BaseKart>().fullParticlesOn));
 		}
-		using (var game = Race(seconds: 0.1f))
+		using (var game = Started(seconds: 0.1f))
 		{
 			Assert.False(DeviceIDManager.Instance.lowEndDevice || DeviceIDManager.Instance.toaster);
 			Assert.Equal(1000, Player.wind.maxParticles);
@@ -264,7 +238,7 @@ public class HazardTests
 	[Fact]
 	public void RivalKartsChangeLayersByTheirDistanceToTheCamera()
 	{
-		using (var game = Race())
+		using (var game = Started())
 		{
 			var layer = new Func<BaseKart, int>(k => k.transform.Find("Mesh").gameObject.layer);
 			Assert.Equal(11, layer(Player));
@@ -275,7 +249,7 @@ public class HazardTests
 			foreach (var (distance, expected) in new[] { (4f, 11), (12f, 18), (40f, 17) })
 			{
 				var p = at(distance);
-				Place(rival, p.x, p.z, 0);
+				Place(rival, p, 0);
 				rival.enabled = false;
 				game.Run("frames 1");
 				Assert.Equal(expected, layer(rival));

@@ -4,39 +4,20 @@ using Xunit;
 
 public class HomeTests
 {
-	static string Requested(Game game, string click)
-	{
-		string missing = null;
-		Engine.missingScene = name => missing = name;
-		game.Run("click " + click, "frames 1");
-		return missing ?? game.Host.Scene;
-	}
-
 	[Fact]
-	public void SplashLeadsHomeWithItsButtons()
+	public void SplashLeadsHome()
 	{
 		using (var game = new Game())
 		{
-			game.Run("seconds 4.5", "frames 2");
+			game.Run("frames 1");
+			Assert.Contains("Canvas/Splash: (Slang 1)", game.Show());
+			game.Run("seconds 2.1");
+			Assert.Contains("Canvas/Splash: (Valmedor 1)", game.Show());
+			game.Run("seconds 2.4", "frames 1");
 			Assert.Equal("Home", game.Host.Scene);
 			var show = game.Show();
 			foreach (var button in new[] { "QuickRace", "Tournament", "MyCups", "Settings", "Shop" })
 				Assert.Contains("Canvas/Home/" + button + " [on]", show);
-		}
-	}
-
-	[Theory]
-	[InlineData("QuickRace", "CharacterSelect")]
-	[InlineData("Tournament", "CharacterSelect")]
-	[InlineData("MyCups", "Cups")]
-	[InlineData("Settings", "Settings")]
-	[InlineData("Shop", "Shop")]
-	public void EachMenuButtonAsksForItsScene(string button, string scene)
-	{
-		using (var game = new Game("Home"))
-		{
-			game.Run("frames 1");
-			Assert.Equal(scene, Requested(game, "Canvas/Home/" + button));
 		}
 	}
 

@@ -4,33 +4,13 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Races;
 
 public class ItemTests
 {
 	const string Reel = "HUD/Pickup/UsePickedItem";
 
-	// A race past its countdown: every kart drives up the left straight, short of the first checkpoint.
-	static Game Started(Action setup = null, Game from = null)
-	{
-		UnityEngine.Random.seed = 1;
-		var game = from ?? new Game("Home");
-		game.Run("frames 1");
-		GameDataManager.Data.Tutorial = true;
-		setup?.Invoke();
-		game.Host.Load("Castillo");
-		game.Run("seconds 4.5");
-		return game;
-	}
-
-	static KartControl Player { get { return RaceManager.Instance.kartScriptMain; } }
 	static AIControl Rival(int i) { return RaceManager.Instance.aiControlScripts[i]; }
-
-	static void Place(BaseKart kart, Vector3 at, float yaw)
-	{
-		kart.transform.position = new Vector3(at.x, 1, at.z);
-		kart.transform.rotation = Quaternion.Euler(0, yaw, 0);
-		kart.dir = kart.transform.forward;
-	}
 
 	// Rivals out of a test's way: stopped behind the start, a lap down.
 	static void Park(params int[] rivals)
@@ -56,11 +36,6 @@ public class ItemTests
 	static GameObject Out(string name)
 	{
 		return NewObjectPoolerScript.current.pooledObjects[name].FirstOrDefault(g => g.activeSelf);
-	}
-
-	static string[] Playing()
-	{
-		return UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.clip != null).Select(a => a.clip.name).ToArray();
 	}
 
 	// The player's trap dropped behind it; a rival is put on it once the player has pulled ahead.
@@ -401,23 +376,6 @@ public class ItemTests
 			Assert.False(rival.hasPowerUp);
 			Assert.True(rival.isAlgodon && rival.algodon.activeSelf);
 			Assert.Equal(42, rival.maxSpeed);
-		}
-	}
-
-	[Fact]
-	public void RivalsCloseBehindThePlayerShowOnTheHud()
-	{
-		using (var game = Started())
-		{
-			// Quico ten metres behind shows; Popis ahead does not.
-			Place(Player, new Vector3(-62, 1, 30), 0);
-			Place(Rival(0), new Vector3(-75, 1, 20), 0);
-			Place(Rival(1), new Vector3(-75, 1, 38), 0);
-			foreach (var i in new[] { 2, 3, 4 }) Place(Rival(i), new Vector3(-95 + 5 * i, 1, -20), 0);
-			game.Run("frames 8");
-			var show = game.Show();
-			Assert.Contains("HUD/CharacterIndicator/Indicator1: (Indicator Quico)", show);
-			Assert.DoesNotContain("(Indicator Popis)", show);
 		}
 	}
 

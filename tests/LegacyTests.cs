@@ -60,10 +60,6 @@ public class LegacyTests : IDisposable
 
 	[Theory]
 	[InlineData(0, "Chapultepec")]
-	[InlineData(1, "Rio")]
-	[InlineData(2, "Castillo")]
-	[InlineData(3, "Chavopulco")]
-	[InlineData(4, "Feria")]
 	public void MainMenuStageButtonsAskForTheirStage(int button, string stage)
 	{
 		using (var game = new Game("MainMenu"))

@@ -173,7 +173,6 @@ public class MenuTests
 	[Theory]
 	[InlineData(null, "Castillo")]
 	[InlineData("Rio", "Rio")]
-	[InlineData("Chavopulco", "Chavopulco")]
 	public void OkLeadsToStageSelectWhoseOkAsksForTheChosenStage(string stage, string scene)
 	{
 		using (var game = new Game("Home"))

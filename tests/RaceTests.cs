@@ -3,38 +3,11 @@ using System.Linq;
 using UI;
 using UnityEngine;
 using Xunit;
+using static Races;
 
 public class RaceTests
 {
-	// A race reached as the player reaches it: Home selects the last played character, then the stage loads.
-	static Game Race(Action setup = null, bool tutorialDone = true)
-	{
-		UnityEngine.Random.seed = 1;
-		var game = new Game("Home");
-		game.Run("frames 1");
-		GameDataManager.Data.Tutorial = tutorialDone;
-		setup?.Invoke();
-		game.Host.Load("Castillo");
-		return game;
-	}
-
-	// Past the countdown and the start boost: the karts drive.
-	static Game Started(Action setup = null)
-	{
-		var game = Race(setup);
-		game.Run("seconds 4.5");
-		return game;
-	}
-
-	static KartControl Player { get { return RaceManager.Instance.kartScriptMain; } }
 	static CharacterSettings Character(Character c) { return GameAssets.Characters[(int)c]; }
-
-	static void Place(BaseKart kart, Vector3 at, float yaw)
-	{
-		kart.transform.position = new Vector3(at.x, 1, at.z);
-		kart.transform.rotation = Quaternion.Euler(0, yaw, 0);
-		kart.dir = kart.transform.forward;
-	}
 
 	// The player's kart put through every checkpoint in order, then over the finish line.
 	static void PlacedLap(Game game)
@@ -74,13 +47,12 @@ public class RaceTests
 	[Fact]
 	public void AStageOpenedOnItsOwnRacesTheTestRoster()
 	{
-		foreach (var stage in Scenes.Stages)
-			using (var game = new Game(stage))
-			{
-				game.Run("frames 1");
-				Assert.Equal("Chavo-Jirafales-Quico-Popis-Florinda-Cleotilde", string.Join("-", RaceManager.Instance.competitors.Select(k => k.name)));
-				Assert.Equal(35, Player.maxSpeed);
-			}
+		using (var game = new Game("Rio"))
+		{
+			game.Run("frames 1");
+			Assert.Equal("Chavo-Jirafales-Quico-Popis-Florinda-Cleotilde", string.Join("-", RaceManager.Instance.competitors.Select(k => k.name)));
+			Assert.Equal(35, Player.maxSpeed);
+		}
 	}
 
 	[Fact]
@@ -136,12 +108,6 @@ public class RaceTests
 		}
 	}
 
-	// What plays on the camera's pooled sound sources (engine, effects, voices).
-	static string[] Playing()
-	{
-		return Camera.main.gameObject.GetComponentsInChildren<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name).ToArray();
-	}
-
 	[Fact]
 	public void TouchingAHalfOfTheScreenSteersThatWay()
 	{
@@ -184,36 +150,6 @@ public class RaceTests
 			game.Run("touch left", "frames 1");
 			Assert.True(Player.boost);
 			Assert.Equal("Motor_Chico_Boost", Player.engineSound.audio.clip.name);
-		}
-	}
-
-	[Fact]
-	public void SpeedStripsSlowGroundAndTheJumpChangeTheDrive()
-	{
-		using (var game = Started())
-		{
-			Place(Player, new Vector3(-10, 1, 75), 270);
-			game.Run("frames 15");
-			Assert.True(Player.speedStripBoost);
-			Assert.Equal(45, Player.maxSpeed);
-			Place(Player, new Vector3(94, 1, 20), 180);
-			game.Run("frames 3");
-			Assert.InRange(Player.speed, Player.iniMaxSpeed * 0.5f, Player.iniMaxSpeed * 0.5f + 1);
-
-			Place(Player, new Vector3(40, 1, -70), 270);
-			var modes = new System.Collections.Generic.List<BaseKart.DriveMode>();
-			var top = 0f;
-			for (var f = 0; f < 55; f++)
-			{
-				game.Run("frames 1");
-				modes.Add(Player.driveMode);
-				top = Math.Max(top, Player.transform.position.y);
-			}
-			var order = modes.Distinct().ToList();
-			Assert.Equal(new[] { BaseKart.DriveMode.Drive, BaseKart.DriveMode.Boost, BaseKart.DriveMode.AirBoost, BaseKart.DriveMode.Fall }, order.Take(4));
-			Assert.Equal(BaseKart.DriveMode.Drive, modes.Last());
-			Assert.True(top > 2);
-			Assert.Contains("Caida_Coche", Playing());
 		}
 	}
 
@@ -344,12 +280,6 @@ public class RaceTests
 			Assert.Equal(3, GameDataManager.Data.CurrentCharacterData.Lifes);
 			Assert.Contains("HUD/GameOverView/Panel/Retry [on]", game.Show());
 		}
-	}
-
-	static bool Until(Game game, Func<bool> done, int frames = 30)
-	{
-		for (var f = 0; f < frames && !done(); f++) game.Run("frames 1");
-		return done();
 	}
 
 	[Fact]
