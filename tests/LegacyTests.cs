@@ -176,14 +176,14 @@ public class LegacyTests : IDisposable
 	[Fact]
 	public void PauseMenuPausesSwitchesDriftAndQuits()
 	{
-		using (var game = new Game("TestScenes"))
+		using (var game = new Game("Chapultepec"))
 		{
-			Scenes.LegacyPauseMenu();
 			game.Run("frames 2");
 			game.Run(Taps(game, "||").Append("frames 1").ToArray());
 			Assert.Equal(0f, Time.timeScale);
-			game.Run(Taps(game, "Drift: pro").Append("frames 1").ToArray());
-			Assert.Single(Taps(game, "Drift: simple"));
+			game.Run(Taps(game, "Drift: simple").Append("frames 1").ToArray());
+			Assert.Equal(DriftType.Manual, GameDataManager.Data.DriftSettings);
+			Assert.Single(Taps(game, "Drift: pro"));
 			game.Run(Taps(game, "Resume game").Append("frames 1").ToArray());
 			Assert.Equal(1f, Time.timeScale);
 			game.Run(Taps(game, "||").Append("frames 1").ToArray());

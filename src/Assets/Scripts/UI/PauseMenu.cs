@@ -74,11 +74,11 @@ public class PauseMenu : MonoBehaviour
 
                     if (kartScript.control == KartControl.typeOfControl.simple)
                     {
-                        kartScript.control = KartControl.typeOfControl.pro;
+                        GameDataManager.Data.DriftSettings = UI.DriftType.Manual;
                     }
                     else if (kartScript.control == KartControl.typeOfControl.pro)
                     {
-                        kartScript.control = KartControl.typeOfControl.simple;
+                        GameDataManager.Data.DriftSettings = UI.DriftType.Automatic;
                     }
                 }
 
