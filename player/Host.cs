@@ -19,6 +19,7 @@ public class Host
 	{
 		Engine.Reset();
 		Services.Reset();
+		TimeServer.Start();
 		ResetStatics();
 		GameAssets.Reset();
 		if (dataDir != null) Application.dataPath = System.IO.Path.GetFullPath(dataDir);

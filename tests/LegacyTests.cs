@@ -1,51 +1,15 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Threading.Tasks;
 using UI;
 using UnityEngine;
 using Xunit;
 
-// The older OnGUI menus and the test scene. Each test answers the test scene's time request from a listener on
-// this machine (DateTracker asks as the scene starts), stopped when the test ends.
-public class LegacyTests : IDisposable
+// The older OnGUI menus and the test scene.
+public class LegacyTests
 {
-	const long Ticks = 636025536000000000;
-	readonly HttpListener listener = new HttpListener();
-	readonly string baseUrl = WWW.BaseUrl;
-
-	public LegacyTests()
-	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		WWW.BaseUrl = "http://127.0.0.1:" + port;
-		listener.Prefixes.Add(WWW.BaseUrl + "/");
-		listener.Start();
-		Task.Run(async () =>
-		{
-			while (listener.IsListening)
-			{
-				var context = await listener.GetContextAsync();
-				var body = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath == "/actualtime.cgi" ? "<timestamp time=\"" + Ticks + "\" delay=\"0\"/>" : "");
-				context.Response.OutputStream.Write(body, 0, body.Length);
-				context.Response.Close();
-			}
-		});
-	}
-
-	public void Dispose()
-	{
-		listener.Close();
-		WWW.BaseUrl = baseUrl;
-	}
-
 	// The "tap X Y" commands at the centres of the IMGUI buttons with this text drawn in the last frame.
 	static string[] Taps(Game game, string text)
 	{
@@ -159,12 +123,13 @@ public class LegacyTests : IDisposable
 		{
 			using (var game = new Game("TestScenes"))
 			{
-				for (var i = 0; i < 500 && !log.ToString().Contains(new TimeSpan(Ticks).ToString()); i++)
+				var today = DateTime.Now.ToLongDateString();
+				for (var i = 0; i < 500 && !log.ToString().Contains(today); i++)
 				{
 					game.Run("frames 1");
 					Thread.Sleep(20);
 				}
-				Assert.Contains(new DateTime(Ticks).ToLongDateString(), log.ToString());
+				Assert.Contains(today, log.ToString());
 			}
 		}
 		finally

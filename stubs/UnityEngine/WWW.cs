@@ -8,6 +8,9 @@ namespace UnityEngine
 {
 	public sealed class WWW : IDisposable
 	{
+		// The server on this machine that requests go to when WWW_BASE_URL is not set.
+		internal const string LocalBaseUrl = "http://127.0.0.1:8085";
+
 		// Where every request goes instead of the host the game names.
 		internal static string BaseUrl = DefaultBaseUrl();
 
@@ -54,7 +57,7 @@ namespace UnityEngine
 		internal static string DefaultBaseUrl()
 		{
 			var value = Environment.GetEnvironmentVariable("WWW_BASE_URL");
-			return string.IsNullOrEmpty(value) ? "http://127.0.0.1:8085" : value;
+			return string.IsNullOrEmpty(value) ? LocalBaseUrl : value;
 		}
 
 		// "nist.time.gov/actualtime.cgi?x=1" or "http://nist.time.gov/..." become BaseUrl + "/actualtime.cgi?x=1".
