@@ -82,6 +82,7 @@ public class Host
 					Frames(1);
 					return "";
 				case "show": return Show();
+				case "load": Load(words[1]); return "";
 				case "quit": Engine.Quit(); return "";
 			}
 			return "error: unknown command " + words[0];

@@ -81,12 +81,10 @@ public class LegacyTests
 	[Fact]
 	public void TestingViewOpensTheVictoryAndGameOverViews()
 	{
-		using (var game = new Game("TestScenes"))
+		using (var game = new Game("Home"))
 		{
-			game.Run("frames 1");
-			GameDataManager.SelectCharacter(GameAssets.Characters[0]);
-			GameDataManager.SelectGameMode(GameMode.Tournament);
-			GameDataManager.SelectCup(GameAssets.Cups[0]);
+			game.Run("frames 1", "click Canvas/Home/Tournament", "frames 2", "click Canvas/CharacterSelect/Ok", "frames 2",
+				"click Canvas/TournamentSelect/Ok", "frames 1", "load TestScenes", "frames 1");
 			game.Run("click Canvas/Testing/Win", "seconds 1");
 			Assert.Contains("HUD/VictoryView/Panel/Menu [on]", game.Show());
 			Assert.Equal(1, GameDataManager.Data.CupProgress.Progress);
