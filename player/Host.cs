@@ -83,6 +83,7 @@ public class Host
 					return "";
 				case "show": return Show();
 				case "load": Load(words[1]); return "";
+				case "friend": Friend(words); return "";
 				case "quit": Engine.Quit(); return "";
 			}
 			return "error: unknown command " + words[0];
@@ -98,6 +99,15 @@ public class Host
 		var rest = line.Trim();
 		for (var i = 0; i < skip; i++) rest = rest.Substring(rest.IndexOf(' ') + 1).TrimStart();
 		return rest;
+	}
+
+	// A Facebook friend of the local user, with an account on the game's server that holds their cup levels.
+	static void Friend(string[] words)
+	{
+		var levels = words.Skip(3).Select(w => w.Split('=')).ToDictionary(p => ((UI.Cup)Enum.Parse(typeof(UI.Cup), p[0])).ToString(), p => int.Parse(p[1]).ToString());
+		FB.AddFriend(words[1], words[2]);
+		var account = GameServer.AddAccount(words[1], words[1], words[1]);
+		foreach (var pair in levels) account.Data[pair.Key] = pair.Value;
 	}
 
 	List<Vector2> fingers = new List<Vector2>();

@@ -89,14 +89,10 @@ public class CupsShopTests
 		using (var game = Open("MyCups", () =>
 		{
 			GameServer.AddAccount(SystemInfo.deviceUniqueIdentifier, SystemInfo.deviceUniqueIdentifier);
-			FB.AddFriend("201", "Ana");
-			GameServer.AddAccount("ana", "pw", "201").Data["Cup01"] = "3";
-			FB.AddFriend("202", "Beto");
-			GameServer.AddAccount("beto", "pw", "202");
 			FB.AddFriend("203", "Caro");
 		}))
 		{
-			Do(game, "click " + Cups + "Tabs/FriendsTab", "frames 1");
+			Do(game, "friend 201 Ana Cup01=3", "friend 202 Beto Cup02=5", "click " + Cups + "Tabs/FriendsTab", "frames 1");
 			var show = game.Show();
 			Assert.Contains(Friends + "NotConnectedView/FBConnectReward [on]", show);
 			Assert.DoesNotContain("ConnectedView/", show.Replace("NotConnectedView/", ""));
