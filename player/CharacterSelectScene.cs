@@ -46,8 +46,8 @@ public static partial class Scenes
 		stats.Acceleration = StatBar("Acceleration", stats.transform, view, 2);
 		view.StatsView = stats;
 
-		view.BuyPopsiclesNotification = MenuParts.Notification<UINotificationView>("BuyPopsiclesNotification", root);
-		view.TournamentResetNotification = MenuParts.Notification<UINotificationView>("TournamentResetNotification", root);
+		view.BuyPopsiclesNotification = MenuParts.Notification<UINotificationView>("BuyPopsiclesNotification", root, "Not enough coins or popsicles. Buy popsicles?");
+		view.TournamentResetNotification = MenuParts.Notification<UINotificationView>("TournamentResetNotification", root, "Start a new tournament? The saved one will be lost.");
 	}
 
 	// A sub-view, hidden until the view shows it.

@@ -77,7 +77,7 @@ public static partial class Scenes
 		TabControl("FriendsTab", tabs, friends, false);
 		view.MyCupsView = mine;
 		view.FBFriendsView = friends;
-		view.TournamentResetNotification = MenuParts.Notification<UINotificationView>("TournamentResetNotification", root);
+		view.TournamentResetNotification = MenuParts.Notification<UINotificationView>("TournamentResetNotification", root, "Start a new tournament? The saved one will be lost.");
 	}
 
 	// A tab of the game's own tab control, in its group, opening its view; as the scene file holds it (group, state).

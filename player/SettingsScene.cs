@@ -20,6 +20,6 @@ public static partial class Scenes
 		Build.Button("Credits", root, view, "OnCredtisClick");
 		Build.Button("Privacy", root, view, "OnPrivacyClick");
 		Build.Button("GooglePlay", root, view, "OnGooglePlayClick");
-		view.ConfirmGameResetNotification = MenuParts.Notification<UINotificationView>("ConfirmGameResetNotification", root);
+		view.ConfirmGameResetNotification = MenuParts.Notification<UINotificationView>("ConfirmGameResetNotification", root, "Reset the game? All progress will be lost.");
 	}
 }

@@ -352,6 +352,7 @@ public class CupsShopTests
 			Do(game, "click " + Lobby + "ReturnButton", "frames 2", "click Canvas/Home/MyCups", "frames 2", "click " + Mine + "Characters/Quico");
 			Start(game);
 			Assert.Equal("Cups", game.Host.Scene);
+			Assert.Contains(Cups + "TournamentResetNotification/Panel/Text: Start a new tournament? The saved one will be lost.", game.Show());
 			Do(game, "click " + Cups + "TournamentResetNotification/Panel/No", "seconds 1");
 			Assert.Equal(1, GameDataManager.Data.CupProgress.Progress);
 			Start(game);

@@ -122,7 +122,7 @@ public class MenuTests
 			GameDataManager.Data.Coins = 50;
 			GameDataManager.Data.Xp = 2500;
 			game.Run("frames 1", "click " + CS + "StatsView/Speed/Upgrade", "seconds 1");
-			Assert.Contains(CS + "BuyPopsiclesNotification/Panel/Yes", game.Show());
+			Assert.Contains(CS + "BuyPopsiclesNotification/Panel/Text: Not enough coins or popsicles. Buy popsicles?", game.Show());
 			Assert.Equal(50, GameDataManager.Data.Coins);
 			Assert.Equal(1, Data(Character.Chavo).SpeedLevel);
 			game.Run("click " + CS + "BuyPopsiclesNotification/Panel/No", "seconds 1");
@@ -165,6 +165,7 @@ public class MenuTests
 			Assert.Equal(scene, Asked(game, CS + "Ok"));
 			if (scene != null) return;
 			game.Run("seconds 1");
+			Assert.Contains(CS + "TournamentResetNotification/Panel/Text: Start a new tournament? The saved one will be lost.", game.Show());
 			Assert.Equal("TournamentSelect", Asked(game, CS + "TournamentResetNotification/Panel/Yes"));
 			Assert.Equal(0, GameDataManager.Data.CupProgress.Progress);
 		}
@@ -281,6 +282,7 @@ public class MenuTests
 			Assert.DoesNotContain("ConfirmGameResetNotification", game.Show());
 			Assert.Equal(2000, GameDataManager.Data.Coins);
 			game.Run("click Canvas/Settings/Reset", "seconds 1");
+			Assert.Contains("Canvas/Settings/ConfirmGameResetNotification/Panel/Text: Reset the game? All progress will be lost.", game.Show());
 			Assert.Equal("Home", Go(game, "Canvas/Settings/ConfirmGameResetNotification/Panel/Yes"));
 			Assert.Equal(500, GameDataManager.Data.Coins);
 			Assert.True(Data(Character.Quico).Locked);
