@@ -87,14 +87,10 @@ public class CupsShopTests
 		using (var game = Open("MyCups", () =>
 		{
 			GameServer.AddAccount(SystemInfo.deviceUniqueIdentifier, SystemInfo.deviceUniqueIdentifier);
-			FB.AddFriend("201", "Ana");
-			GameServer.AddAccount("ana", "pw", "201").Data["Cup01"] = "3";
-			FB.AddFriend("202", "Beto");
-			GameServer.AddAccount("beto", "pw", "202");
 			FB.AddFriend("203", "Caro");
 		}))
 		{
-			Do(game, "click " + Cups + "Tabs/FriendsTab", "frames 1");
+			Do(game, "friend 201 Ana Cup01=3", "friend 202 Beto Cup02=5", "click " + Cups + "Tabs/FriendsTab", "frames 1");
 			var show = game.Show();
 			Assert.Contains(Friends + "NotConnectedView/FBConnectReward [on]", show);
 			Assert.DoesNotContain("ConnectedView/", show.Replace("NotConnectedView/", ""));
@@ -354,6 +350,7 @@ public class CupsShopTests
 			Do(game, "click " + Lobby + "ReturnButton", "frames 2", "click Canvas/Home/MyCups", "frames 2", "click " + Mine + "Characters/Quico");
 			Start(game);
 			Assert.Equal("Cups", game.Host.Scene);
+			Assert.Contains(Cups + "TournamentResetNotification/Panel/Text: Start a new tournament? The saved one will be lost.", game.Show());
 			Do(game, "click " + Cups + "TournamentResetNotification/Panel/No", "seconds 1");
 			Assert.Equal(1, GameDataManager.Data.CupProgress.Progress);
 			Start(game);

@@ -1,51 +1,15 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Threading.Tasks;
 using UI;
 using UnityEngine;
 using Xunit;
 
-// The older OnGUI menus and the test scene. Each test answers the test scene's time request from a listener on
-// this machine (DateTracker asks as the scene starts), stopped when the test ends.
-public class LegacyTests : IDisposable
+// The older OnGUI menus and the test scene.
+public class LegacyTests
 {
-	const long Ticks = 636025536000000000;
-	readonly HttpListener listener = new HttpListener();
-	readonly string baseUrl = WWW.BaseUrl;
-
-	public LegacyTests()
-	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		WWW.BaseUrl = "http://127.0.0.1:" + port;
-		listener.Prefixes.Add(WWW.BaseUrl + "/");
-		listener.Start();
-		Task.Run(async () =>
-		{
-			while (listener.IsListening)
-			{
-				var context = await listener.GetContextAsync();
-				var body = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath == "/actualtime.cgi" ? "<timestamp time=\"" + Ticks + "\" delay=\"0\"/>" : "");
-				context.Response.OutputStream.Write(body, 0, body.Length);
-				context.Response.Close();
-			}
-		});
-	}
-
-	public void Dispose()
-	{
-		listener.Close();
-		WWW.BaseUrl = baseUrl;
-	}
-
 	// The "tap X Y" commands at the centres of the IMGUI buttons with this text drawn in the last frame.
 	static string[] Taps(Game game, string text)
 	{
@@ -113,12 +77,10 @@ public class LegacyTests : IDisposable
 	[Fact]
 	public void TestingViewOpensTheVictoryAndGameOverViews()
 	{
-		using (var game = new Game("TestScenes"))
+		using (var game = new Game("Home"))
 		{
-			game.Run("frames 1");
-			GameDataManager.SelectCharacter(GameAssets.Characters[0]);
-			GameDataManager.SelectGameMode(GameMode.Tournament);
-			GameDataManager.SelectCup(GameAssets.Cups[0]);
+			game.Run("frames 1", "click Canvas/Home/Tournament", "frames 2", "click Canvas/CharacterSelect/Ok", "frames 2",
+				"click Canvas/TournamentSelect/Ok", "frames 1", "load TestScenes", "frames 1");
 			game.Run("click Canvas/Testing/Win", "seconds 1");
 			Assert.Contains("HUD/VictoryView/Panel/Menu [on]", game.Show());
 			Assert.Equal(1, GameDataManager.Data.CupProgress.Progress);
@@ -155,12 +117,13 @@ public class LegacyTests : IDisposable
 		{
 			using (var game = new Game("TestScenes"))
 			{
-				for (var i = 0; i < 500 && !log.ToString().Contains(new TimeSpan(Ticks).ToString()); i++)
+				var today = DateTime.Now.ToLongDateString();
+				for (var i = 0; i < 500 && !log.ToString().Contains(today); i++)
 				{
 					game.Run("frames 1");
 					Thread.Sleep(20);
 				}
-				Assert.Contains(new DateTime(Ticks).ToLongDateString(), log.ToString());
+				Assert.Contains(today, log.ToString());
 			}
 		}
 		finally
@@ -172,14 +135,14 @@ public class LegacyTests : IDisposable
 	[Fact]
 	public void PauseMenuPausesSwitchesDriftAndQuits()
 	{
-		using (var game = new Game("TestScenes"))
+		using (var game = new Game("Chapultepec"))
 		{
-			Scenes.LegacyPauseMenu();
 			game.Run("frames 2");
 			game.Run(Taps(game, "||").Append("frames 1").ToArray());
 			Assert.Equal(0f, Time.timeScale);
-			game.Run(Taps(game, "Drift: pro").Append("frames 1").ToArray());
-			Assert.Single(Taps(game, "Drift: simple"));
+			game.Run(Taps(game, "Drift: simple").Append("frames 1").ToArray());
+			Assert.Equal(DriftType.Manual, GameDataManager.Data.DriftSettings);
+			Assert.Single(Taps(game, "Drift: pro"));
 			game.Run(Taps(game, "Resume game").Append("frames 1").ToArray());
 			Assert.Equal(1f, Time.timeScale);
 			game.Run(Taps(game, "||").Append("frames 1").ToArray());
