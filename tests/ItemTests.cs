@@ -447,4 +447,20 @@ public class ItemTests
 			Assert.Equal(coins + 5, GameDataManager.Data.Coins);
 		}
 	}
+
+	[Fact]
+	public void Pelota_FiredOffTheNorthAxisHitsTheRacerAhead()
+	{
+		using (var game = Started())
+		{
+			// East down the top straight, Quico leading ahead and to the right.
+			Place(Player, new Vector3(-15, 1, 75), 90);
+			Place(Rival(0), new Vector3(5, 1, 70), 90);
+			Park(1, 2, 3, 4);
+			game.Run("frames 4");
+			UsePicked(game, PowerUp.Pelota);
+			for (var f = 0; f < 45 && !Rival(0).isPelota; f++) game.Run("frames 1");
+			Assert.True(Rival(0).isPelota);
+		}
+	}
 }

@@ -225,7 +225,7 @@ public class PelotaController : BaseKart
 
     void Move(float speed)
     {
-        transform.Translate(dir * speed * Time.deltaTime);
+        transform.Translate(dir * speed * Time.deltaTime, Space.World);
         transform.rotation = Quaternion.LookRotation(dir);
         slopeDetectScript.SlopeDetectionFunc();
     }
