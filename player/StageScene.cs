@@ -63,10 +63,10 @@ public static partial class Scenes
 		info.boostSpeed = 45;
 		info.boostTime = 1;
 		Box("SlowGround", track, new Vector3(94, -0.49f, 0), new Vector3(12, 1, 60), "TrackSlow", KartPrefab.TrackLayer);
-		var jump = Box("JumpBoost", track, new Vector3(20, 1, -70), new Vector3(6, 6, 60), "Untagged", 2, true);
+		var jump = Box("JumpBoost", track, new Vector3(20, 1, -70), new Vector3(60, 6, 6), "Untagged", 2, true);
 		jump.transform.rotation = Quaternion.LookRotation(Vector3.left);
 		jump.GetComponent<BoxCollider>().center = new Vector3(0, 0, -3);
-		var landing = Box("Landing", jump.transform, new Vector3(-10, 1, -70), new Vector3(4, 6, 60), "Untagged", 2, true);
+		var landing = Box("Landing", jump.transform, new Vector3(-10, 1, -70), new Vector3(60, 6, 4), "Untagged", 2, true);
 		Build.Obj("EndPoint", landing.transform).transform.position = new Vector3(5, 8, -70);
 
 		var checkPoints = Build.Obj("CheckPoints", null, "Checkpoint");
@@ -77,7 +77,7 @@ public static partial class Scenes
 			var after = i == line.Length - 1 ? new Vector2(-75, 0) : line[i + 1];
 			// A gate spans the road from the wall to the hole: its box sits 5 to its right (inwards) of the centre line.
 			var gate = line[i].x == 0;
-			var cp = Box("CheckPoint" + (i + 1), checkPoints.transform, new Vector3(line[i].x, 1, line[i].y), gate ? new Vector3(10, 10, 60) : new Vector3(30, 10, 30), "WayPoint", 2, true);
+			var cp = Box("CheckPoint" + (i + 1), checkPoints.transform, new Vector3(line[i].x, 1, line[i].y), gate ? new Vector3(60, 10, 10) : new Vector3(30, 10, 30), "WayPoint", 2, true);
 			if (gate) cp.GetComponent<BoxCollider>().center = new Vector3(5, 0, 0);
 			cp.transform.rotation = Quaternion.LookRotation(new Vector3(after.x - before.x, 0, after.y - before.y));
 			Build.Add<CheckPointInfo>(cp);
@@ -101,7 +101,7 @@ public static partial class Scenes
 		manager.characters = Racers.Select(KartPrefab.Make).ToList();
 		var starts = Build.Obj("StartPositions").transform;
 		// The player's place (the first) on the right of the grid, out of the AI karts' way to their lanes.
-		var grid = new[] { new Vector2(-62, -6), new Vector2(-88, -10), new Vector2(-75, -14), new Vector2(-88, -18), new Vector2(-75, -22), new Vector2(-88, -26) };
+		var grid = new[] { new Vector2(-62, -6), new Vector2(-88, -10), new Vector2(-75, -14), new Vector2(-88, -18), new Vector2(-75, -22), new Vector2(-88, -22) };
 		manager.startPositions = grid.Select((p, i) =>
 		{
 			var start = Build.Obj("Start" + (i + 1), starts);

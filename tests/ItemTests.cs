@@ -313,7 +313,7 @@ public class ItemTests
 			var florinda = Rival(2);
 			Park(0, 1, 3, 4);
 			Place(Player, new Vector3(-62, 1, 14), 0);
-			Place(florinda, new Vector3(-70, 1, 5), 0);
+			Place(florinda, new Vector3(-66, 1, 5), 0);
 			game.Run("frames 4");
 			florinda.hasPowerUp = true;
 			florinda.powerUp = (int)PowerUp.Pelota;

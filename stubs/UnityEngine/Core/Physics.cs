@@ -1,5 +1,6 @@
-// Stand-in for Unity's physics (the engine's physics is not rebuilt): box and sphere colliders as axis-aligned
-// bounds, raycasts and overlaps against them, and each frame's trigger and collision messages.
+// Stand-in for Unity's physics (the engine's physics is not rebuilt): box colliders as boxes turned with their
+// objects, sphere colliders as axis-aligned bounds, raycasts and overlaps against them, and each frame's trigger and
+// collision messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,16 +14,7 @@ namespace UnityEngine
 		public bool isTrigger { get; set; }
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
-		public Bounds bounds
-		{
-			get
-			{
-				var local = LocalBounds;
-				var s = transform.lossyScale;
-				var size = Vector3.Scale(local.size, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
-				return new Bounds(transform.TransformPoint(local.center), size);
-			}
-		}
+		public Bounds bounds { get { return new ColliderBox(this).bounds; } }
 		internal bool live { get { return !destroyed && _enabled && gameObject.inScene && gameObject.activeInHierarchy; } }
 	}
 
@@ -31,6 +23,57 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 		internal override Bounds LocalBounds { get { return new Bounds(center, size); } }
+	}
+
+	// A collider's box in the world: its centre, its turn (a box collider's is its object's, a sphere's none) and its
+	// half sizes; the box and a point seen from its own frame.
+	internal struct ColliderBox
+	{
+		internal Vector3 center, extents;
+		internal Quaternion turn;
+
+		internal ColliderBox(Collider c)
+		{
+			var local = c.LocalBounds;
+			var s = c.transform.lossyScale;
+			extents = Vector3.Scale(local.extents, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+			center = c.transform.TransformPoint(local.center);
+			turn = c is BoxCollider ? c.transform.rotation : Quaternion.identity;
+		}
+
+		internal Bounds ownBounds { get { return new Bounds(Vector3.zero, extents * 2); } }
+		internal Vector3 Local(Vector3 p) { return Quaternion.Inverse(turn) * (p - center); }
+		internal Vector3 Axis(int i) { return turn * (i == 0 ? Vector3.right : i == 1 ? Vector3.up : Vector3.forward); }
+
+		// Half the box's length along a unit direction.
+		internal float Reach(Vector3 n)
+		{
+			return Math.Abs(Vector3.Dot(Axis(0), n)) * extents.x + Math.Abs(Vector3.Dot(Axis(1), n)) * extents.y + Math.Abs(Vector3.Dot(Axis(2), n)) * extents.z;
+		}
+
+		// The world-aligned bounds round the box, as Collider.bounds answers.
+		internal Bounds bounds { get { return new Bounds(center, 2 * new Vector3(Reach(Vector3.right), Reach(Vector3.up), Reach(Vector3.forward))); } }
+
+		internal Vector3 Closest(Vector3 p)
+		{
+			var l = Local(p);
+			return center + turn * new Vector3(Mathf.Clamp(l.x, -extents.x, extents.x), Mathf.Clamp(l.y, -extents.y, extents.y), Mathf.Clamp(l.z, -extents.z, extents.z));
+		}
+
+		// Separating axes: the two boxes' own axes and their cross products.
+		internal bool Overlaps(ColliderBox o)
+		{
+			var d = o.center - center;
+			for (var i = 0; i < 3; i++)
+				for (var j = 0; j < 5; j++)
+				{
+					var n = j == 3 ? Axis(i) : j == 4 ? o.Axis(i) : Vector3.Cross(Axis(i), o.Axis(j));
+					if (n.sqrMagnitude < 1e-6f) continue;
+					n = n.normalized;
+					if (Math.Abs(Vector3.Dot(d, n)) > Reach(n) + o.Reach(n)) return false;
+				}
+			return true;
+		}
 	}
 
 	public sealed class SphereCollider : Collider
@@ -102,18 +145,18 @@ namespace UnityEngine
 			foreach (var c in All())
 			{
 				if (!InMask(c, layerMask)) continue;
-				var b = c.bounds;
+				var b = new ColliderBox(c);
+				var local = new Ray(b.Local(origin), Quaternion.Inverse(b.turn) * ray.direction);
 				float d;
-				if (!b.IntersectRay(ray, out d) || d > maxDistance || d >= best) continue;
+				if (!b.ownBounds.IntersectRay(local, out d) || d > maxDistance || d >= best) continue;
 				best = d;
-				var p = ray.GetPoint(d);
-				hitInfo = new RaycastHit { point = p, distance = d, collider = c, normal = Face(b, p, ray.direction) };
+				hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = c, normal = b.turn * Face(b.ownBounds, local.GetPoint(d)) };
 			}
 			return hitInfo.collider != null;
 		}
 
 		// The normal of the box face a point lies on (the face the ray entered by).
-		static Vector3 Face(Bounds b, Vector3 p, Vector3 dir)
+		static Vector3 Face(Bounds b, Vector3 p)
 		{
 			var rel = p - b.center;
 			var e = b.extents;
@@ -125,13 +168,7 @@ namespace UnityEngine
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
 		{
-			return All().Where(c => InMask(c, layerMask) && Vector3.Distance(Closest(c.bounds, position), position) <= radius).ToArray();
-		}
-
-		static Vector3 Closest(Bounds b, Vector3 p)
-		{
-			var min = b.min; var max = b.max;
-			return new Vector3(Mathf.Clamp(p.x, min.x, max.x), Mathf.Clamp(p.y, min.y, max.y), Mathf.Clamp(p.z, min.z, max.z));
+			return All().Where(c => InMask(c, layerMask) && Vector3.Distance(new ColliderBox(c).Closest(position), position) <= radius).ToArray();
 		}
 
 		// Overlapping pairs get OnTriggerEnter/Exit (one side a trigger) or OnCollisionEnter/Stay (neither);
@@ -140,7 +177,8 @@ namespace UnityEngine
 		{
 			var all = All();
 			var now = new HashSet<(Collider, Collider)>();
-			var bounds = all.ToDictionary(c => c, c => c.bounds);
+			var boxes = all.ToDictionary(c => c, c => new ColliderBox(c));
+			var bounds = boxes.ToDictionary(p => p.Key, p => p.Value.bounds);
 			var bodies = all.ToDictionary(c => c, c => c.attachedRigidbody);
 			for (var i = 0; i < all.Count; i++)
 				for (var j = i + 1; j < all.Count; j++)
@@ -148,7 +186,7 @@ namespace UnityEngine
 					Collider a = all[i], b = all[j];
 					Rigidbody ra = bodies[a], rb = bodies[b];
 					if (a.gameObject == b.gameObject || (ra == null && rb == null) || ra == rb) continue;
-					if (!bounds[a].Intersects(bounds[b])) continue;
+					if (!bounds[a].Intersects(bounds[b]) || !boxes[a].Overlaps(boxes[b])) continue;
 					var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
 					now.Add(key);
 				}
@@ -177,10 +215,11 @@ namespace UnityEngine
 
 		static Collision Contact(Collider other, Collider self)
 		{
-			var b = other.bounds;
-			var p = Closest(b, self.bounds.center);
-			var n = (self.bounds.center - p);
-			n = n.sqrMagnitude > 0 ? n.normalized : Face(b, p, Vector3.zero);
+			var b = new ColliderBox(other);
+			var centre = new ColliderBox(self).center;
+			var p = b.Closest(centre);
+			var n = (centre - p);
+			n = n.sqrMagnitude > 0 ? n.normalized : b.turn * Face(b.ownBounds, b.Local(p));
 			return new Collision { collider = other, contacts = new[] { new ContactPoint { point = p, normal = n } } };
 		}
 
