@@ -15,8 +15,10 @@ public static class KartPrefab
 		{
 			var kart = Build.Obj(name);
 			var box = Build.Add<BoxCollider>(kart);
-			box.center = new Vector3(0, 1, 0);
-			box.size = new Vector3(2, 2, 3);
+			// One metre tall from the kart's seat (a metre over the road): lifted by the rocket to three metres, it
+			// clears the karts on the road.
+			box.center = new Vector3(0, 0.5f, 0);
+			box.size = new Vector3(2, 1, 3);
 			// ObjectEvasion's sensing sphere, switched off: its DetectObstacles is never called, and a second live
 			// collider would meet every checkpoint a second time.
 			var sphere = Build.Add<SphereCollider>(kart);
