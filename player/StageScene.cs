@@ -80,7 +80,11 @@ public static partial class Scenes
 			var cp = Box("CheckPoint" + (i + 1), checkPoints.transform, new Vector3(line[i].x, 1, line[i].y), gate ? new Vector3(60, 10, 10) : new Vector3(30, 10, 30), "WayPoint", 2, true);
 			if (gate) cp.GetComponent<BoxCollider>().center = new Vector3(5, 0, 0);
 			cp.transform.rotation = Quaternion.LookRotation(new Vector3(after.x - before.x, 0, after.y - before.y));
-			Build.Add<CheckPointInfo>(cp);
+			var checkPoint = Build.Add<CheckPointInfo>(cp);
+			// The camera sees 300 m from the 5th checkpoint down the right side, the whole stage again from the 9th.
+			checkPoint.setClipPlane = i == 4;
+			checkPoint.farClipPlaneDistance = i == 4 ? 300 : 0;
+			checkPoint.returPlane = i == 8;
 		}
 		var finish = Box("FinishLine", null, new Vector3(-75, 1, 0), new Vector3(60, 6, 4), "Untagged", 2, true);
 		Build.Add<CheckPointInfo>(finish);
