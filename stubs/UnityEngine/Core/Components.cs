@@ -1,5 +1,6 @@
 // Stand-in for Unity's audio, animation, particle, camera, renderer and canvas components (the engine is not
-// rebuilt): plain state that stays true to what was done, for the scripts to read back.
+// rebuilt): plain state that stays true to what was done, for the scripts to read back; sounds that start to be heard
+// are recorded for the host's show.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,14 +27,24 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing && clip != null && (loop || Time.unscaledTime < until); } }
 		public void Play()
 		{
+			// A clip that was already sounding here goes on: only a sound that starts is recorded.
+			if (!isPlaying || clip != started) Heard(clip, volume);
+			started = clip;
 			playing = true;
 			until = Time.unscaledTime + (clip != null ? clip.length : 0f);
 		}
 		public void Stop() { playing = false; }
 		public void Pause() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; Heard(clip, volume * volumeScale); }
 		internal AudioClip lastOneShot;
+		AudioClip started;
+
+		// What can be heard is recorded for the host's show: the clip and the object that plays it.
+		void Heard(AudioClip sound, float level)
+		{
+			if (sound != null && level > 0 && !mute && AudioListener.volume > 0 && isActiveAndEnabled) Engine.Record("Audio: " + sound.name + " from " + name);
+		}
 	}
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
