@@ -123,12 +123,13 @@ public class CupsShopTests
 			Do(game, "click " + Shop + "Tabs/PowerUpsTab", "click " + Box + "Buy", "frames 1");
 			Assert.Equal(400, GameDataManager.Data.Coins);
 			Assert.Equal(new[] { PowerUp.Corneta }, GameDataManager.Data.PowerUps);
-			Assert.Equal("Buy", At<AudioSource>("Canvas").lastOneShot.name);
-			Assert.Contains(Box + "Owned: 1", game.Show());
+			var show = game.Show();
+			Assert.Contains("> Audio: Buy from Canvas", show);
+			Assert.Contains(Box + "Owned: 1", show);
 
 			Do(game, "click " + Box + "Equip", "frames 1");
 			Assert.Equal(new[] { PowerUp.Corneta }, GameDataManager.Data.Equipment);
-			var show = game.Show();
+			show = game.Show();
 			Assert.Contains(Shop + "PowerUps/Slots/Slot1/Icon: (PowerUp Corneta)", show);
 			Assert.Contains(Box + "Equipped: (Equipped)", show);
 			Assert.Contains(Box + "Equip [off]", show);

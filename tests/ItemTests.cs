@@ -288,7 +288,7 @@ public class ItemTests
 			var florinda = Rival(2);
 			Park(0, 1, 3, 4);
 			Place(Player, new Vector3(-62, 1, 14), 0);
-			Place(florinda, new Vector3(-70, 1, 5), 0);
+			Place(florinda, new Vector3(-66, 1, 5), 0);
 			game.Run("frames 4");
 			florinda.hasPowerUp = true;
 			florinda.powerUp = (int)PowerUp.Pelota;
@@ -403,6 +403,21 @@ public class ItemTests
 			game.Run("frames 4", "seconds 6");
 			Assert.Contains("HUD/VictoryView/Panel/Coins: 5", game.Show());
 			Assert.Equal(coins + 5, GameDataManager.Data.Coins);
+		}
+	}
+
+	[Fact]
+	public void APelotaFiredOffTheNorthAxisHitsTheRacerAhead()
+	{
+		using (var game = Started())
+		{
+			// East down the top straight, Quico leading ahead and to the right.
+			Place(Player, new Vector3(-15, 1, 75), 90);
+			Place(Rival(0), new Vector3(5, 1, 70), 90);
+			Park(1, 2, 3, 4);
+			game.Run("frames 4");
+			UsePicked(game, PowerUp.Pelota);
+			Assert.True(Until(game, () => Rival(0).isPelota, 45));
 		}
 	}
 }

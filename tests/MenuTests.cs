@@ -74,7 +74,7 @@ public class MenuTests
 			Assert.False(Data(Character.Quico).Locked);
 			Assert.Equal(Character.Quico, GameDataManager.Data.LastPlayed);
 			Assert.Equal(1, ATManager.Instance.StatsValues[ATStatID.QuicoUnlock].TotalValue);
-			Assert.Equal("Buy", Host.Find("Canvas").GetComponent<AudioSource>().lastOneShot.name);
+			Assert.Contains("> Audio: Buy from Canvas", show);
 		}
 	}
 
