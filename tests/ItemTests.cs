@@ -407,7 +407,7 @@ public class ItemTests
 	}
 
 	[Fact]
-	public void APelotaFiredOffTheNorthAxisHitsTheRacerAhead()
+	public void Pelota_FiredOffTheNorthAxisHitsTheRacerAhead()
 	{
 		using (var game = Started())
 		{
