@@ -19,7 +19,7 @@ public static partial class Scenes
 	}
 
 	// The older pause menu of a stage (OnGUI): it looks up the Player kart, which RaceManager adds at Start.
-	public static void LegacyPauseMenu()
+	static void LegacyPauseMenu()
 	{
 		Textures(Build.Add<PauseMenu>(Build.Obj("PauseMenu")));
 	}

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	public static readonly string[] Stages = { "Chapultepec", "Rio", "Castillo", "Feria", "Chavopulco" };
+	static readonly string[] Stages = { "Chapultepec", "Rio", "Castillo", "Feria", "Chavopulco" };
 	public static readonly string[] Racers = { "Chavo", "Quico", "Popis", "Florinda", "Jirafales", "Cleotilde", "Ramon", "Barriga" };
 
 	// The checkpoints' centre line after the finish line at (-75, 0): up the left side, then clockwise round. Each is a
