@@ -176,7 +176,8 @@ public class HazardTests
 			Assert.True(Vector3.Distance(Player.transform.position, follow.position) < 2);
 			Assert.Equal(Player.transform.eulerAngles.y, follow.eulerAngles.y, 0);
 
-			// The wheels turn with the speed; the front ones steer.
+			// The wheels turn with the speed; the front ones steer (away from the rivals, whose bumps take the input).
+			Place(Player, new Vector3(75, 1, 30), 180);
 			var wheel = Player.transform.Find("Mesh/WheelFrontLeft");
 			var back = Player.transform.Find("Mesh/WheelBackLeft");
 			var turned = wheel.localRotation;

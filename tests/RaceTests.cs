@@ -230,6 +230,25 @@ public class RaceTests
 		}
 	}
 
+	[Fact]
+	public void EachLaneARivalDrawsLiesInsideTheCheckpointItAimsAt()
+	{
+		using (var game = Race())
+		{
+			game.Run("frames 1");
+			// A rival aims at its lane on the next checkpoint's own x axis, drawn from the box's world-aligned extents: each
+			// draw lies inside the trigger it has to pass.
+			var rival = RaceManager.Instance.aiControlScripts[0];
+			foreach (var c in UnityEngine.Object.FindObjectsOfType<CheckPointInfo>())
+				for (var draw = 0; draw < 60; draw++)
+				{
+					rival.xLanePosition = c.UseProposedXLane(1 + draw % 3, false);
+					var next = c.nextCheckPointInfo1.GetComponent<BoxCollider>();
+					Assert.Contains(next, Physics.OverlapSphere(rival.ChooseNode(next.gameObject), 0.01f, 1 << 2));
+				}
+		}
+	}
+
 	// The rivals on their last lap are put over the line: once the fifth of six is home, the player has lost.
 	static void RivalsFinish(Game game)
 	{
