@@ -13,7 +13,8 @@ public static partial class Scenes
 	// The checkpoints' centre line after the finish line at (-75, 0): up the left side, then clockwise round. Each is a
 	// 30 x 30 square, but the middles of the top and bottom straights are gates across the road: the 10th checkpoint
 	// is one, as the lap only counts when the 10th was passed. Each is turned to the right angle nearest its course, so
-	// that its world-aligned extents are its own and the AI lanes (fractions of extents.x along its x) lie inside it.
+	// that its world-aligned extents are its own and the AI lanes (fractions of extents.x along its x) lie inside it. The
+	// first is as wide as the finish line: the player's kart keeps through the line the lane it drew from the line's box.
 	static readonly Vector2[] line =
 	{
 		new Vector2(-75, 40), new Vector2(-40, 75), new Vector2(0, 75), new Vector2(40, 75), new Vector2(75, 40), new Vector2(75, 0),
@@ -78,7 +79,7 @@ public static partial class Scenes
 			var after = i == line.Length - 1 ? new Vector2(-75, 0) : line[i + 1];
 			// A gate spans the road from the wall to the hole: its box sits 5 to its right (inwards) of the centre line.
 			var gate = line[i].x == 0;
-			var cp = Box("CheckPoint" + (i + 1), checkPoints.transform, new Vector3(line[i].x, 1, line[i].y), gate ? new Vector3(60, 10, 10) : new Vector3(30, 10, 30), "WayPoint", 2, true);
+			var cp = Box("CheckPoint" + (i + 1), checkPoints.transform, new Vector3(line[i].x, 1, line[i].y), gate ? new Vector3(60, 10, 10) : new Vector3(i == 0 ? 60 : 30, 10, 30), "WayPoint", 2, true);
 			if (gate) cp.GetComponent<BoxCollider>().center = new Vector3(5, 0, 0);
 			cp.transform.eulerAngles = new Vector3(0, Mathf.Round(Quaternion.LookRotation(new Vector3(after.x - before.x, 0, after.y - before.y)).eulerAngles.y / 90) * 90, 0);
 			var checkPoint = Build.Add<CheckPointInfo>(cp);

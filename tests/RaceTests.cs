@@ -209,7 +209,7 @@ public class RaceTests
 		using (var game = Started())
 		{
 			// Rivals 2 to 30 behind the player show as icons on the HUD.
-			game.Run("seconds 2");
+			game.Run("seconds 1.5");
 			Place(Player, RaceManager.Instance.checkPoints[1].transform.position, 45);
 			game.Run("seconds 0.3");
 			Assert.Contains("HUD/CharacterIndicator/Indicator1: (Indicator ", game.Show());
@@ -231,13 +231,14 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void EachLaneARivalDrawsLiesInsideTheCheckpointItAimsAt()
+	public void EachLaneAKartDrawsLiesInsideTheCheckpointsItAimsAt()
 	{
 		using (var game = Race())
 		{
 			game.Run("frames 1");
 			// A rival aims at its lane on the next checkpoint's own x axis, drawn from the box's world-aligned extents: each
-			// draw lies inside the trigger it has to pass.
+			// draw lies inside the trigger it has to pass. The player's kart draws as a hard rival does, but none at the
+			// finish line: the lane from the 13th checkpoint takes it (as a rocket) on to the first.
 			var rival = RaceManager.Instance.aiControlScripts[0];
 			foreach (var c in UnityEngine.Object.FindObjectsOfType<CheckPointInfo>())
 				for (var draw = 0; draw < 60; draw++)
@@ -245,6 +246,9 @@ public class RaceTests
 					rival.xLanePosition = c.UseProposedXLane(1 + draw % 3, false);
 					var next = c.nextCheckPointInfo1.GetComponent<BoxCollider>();
 					Assert.Contains(next, Physics.OverlapSphere(rival.ChooseNode(next.gameObject), 0.01f, 1 << 2));
+					if (draw % 3 != 2 || next.name != "FinishLine") continue;
+					var first = c.nextCheckPointInfo1.nextCheckPointInfo1.GetComponent<BoxCollider>();
+					Assert.Contains(first, Physics.OverlapSphere(rival.ChooseNode(first.gameObject), 0.01f, 1 << 2));
 				}
 		}
 	}
