@@ -380,6 +380,18 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void ARivalEatsAHeldCakeWithinTenSeconds()
+	{
+		using (var game = Started())
+		{
+			var rival = Rival(0);
+			rival.hasPowerUp = true;
+			rival.powerUp = (int)PowerUp.Torta;
+			Assert.True(Until(game, () => rival.isTorta, 300));
+		}
+	}
+
+	[Fact]
 	public void CoinsDrivenThroughAreCountedAndBankedAfterTheRace()
 	{
 		using (var game = Started())

@@ -64,7 +64,7 @@ public class AIDifficulty : MonoBehaviour {
 			}
 			
 			if(LowerPosition()) {
-				aiControlScript.maxSpeed = defaultSpeed + speedIncrementPercentage * aiControlScript.maxSpeed;
+				aiControlScript.maxSpeed = defaultSpeed + speedIncrementPercentage * defaultSpeed;
 				aiControlScript.turnSpeed = defaultHandling + 30;
 				difficulty = 3;
 			}
@@ -82,8 +82,8 @@ public class AIDifficulty : MonoBehaviour {
 			if(aiControlScript.driveMode == BaseKart.DriveMode.Drive && aiControlScript.hasPowerUp && !powerUpUsed) {
 				EnablePowerUpTimer -= Time.deltaTime;
 				if(EnablePowerUpTimer <= 0) {
-					EnablePowerUpTimer = Random.Range(3, 5);
 					PowerUpUse(aiControlScript.powerUp);
+					if(powerUpUsed) EnablePowerUpTimer = Random.Range(3, 5);
 				}
 			}
 		}

@@ -39,8 +39,8 @@ public class ObjectEvasion : MonoBehaviour {
                 break;
             case "AI":
                 AIControl ao = obstacle.GetComponent<AIControl>();
-                Vector3 rayDir2 = aiControlScript.dir.normalized * 10;
-                Vector3 rayDir3 = obstacle.transform.forward * 10;
+                Vector3 rayDir2 = transform.InverseTransformDirection(aiControlScript.dir.normalized * 10);
+                Vector3 rayDir3 = transform.InverseTransformDirection(obstacle.transform.forward * 10);
                 Vector3 relativeDir2 = transform.InverseTransformPoint(obstacle.transform.position);
                 Vector3 fowardPoint2 = Vector3.zero;
 

@@ -52,7 +52,7 @@ public class AIControl : BaseKart {
 				middlePointTravel = true;
 				yPosScript.lerpRate = 1;
 				//ParticlesDisable
-				if (fullParticlesOn && !drift && !leftDrift.isPlaying){
+				if (fullParticlesOn && !drift && leftDrift.isPlaying){
 					leftDrift.Stop();
 					rightDrift.Stop();
 					leftDrift.Clear();
@@ -94,7 +94,7 @@ public class AIControl : BaseKart {
 			case DriveMode.Drive :
 	          yPosScript.lerpRate = 1;
 			
-				if(fullParticlesOn && !drift && !leftDrift.isPlaying){
+				if(fullParticlesOn && !drift && leftDrift.isPlaying){
 					leftDrift.Stop();
 					rightDrift.Stop();
 					leftDrift.Clear();

@@ -387,9 +387,9 @@ public class CheckPointInfo : OptimizedGameObject {
 
                     for (int i = 0; i < barrelCount; i++)
                     {
-                        if (barrelsPosition[i] >= (xLaneMediumMin / 10 * collider1.bounds.extents.x))
+                        if (barrelsPosition[i] >= (xLaneHardMin / 10 * collider1.bounds.extents.x))
                         {
-                            if (barrelsPosition[i] <= (xLaneMediumMax / 10 * collider1.bounds.extents.x))
+                            if (barrelsPosition[i] <= (xLaneHardMax / 10 * collider1.bounds.extents.x))
                             {
                                 possibleBarrels.Add(barrelsPosition[i]);
                             }
