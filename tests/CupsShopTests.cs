@@ -338,6 +338,24 @@ public class CupsShopTests
 	}
 
 	[Fact]
+	public void AnOponentSharingThePlayersCharacterGivesWayToOneNotInTheRaceAndLevelZeroShowsTheFirstBarrel()
+	{
+		using (var game = Open("MyCups", () =>
+		{
+			var race = GameAssets.Cups[0].CupRaces[0];
+			race.Oponents[0].Level = 0;
+			race.Oponents.Add(new CupOponent { Character = GameAssets.Characters[0], Level = 0 });
+		}))
+		{
+			Start(game);
+			var show = game.Show();
+			Assert.Contains(Lobby + "CentralPanel/Oponent/OponentName: Quico y Popis", show);
+			Assert.Contains(Lobby + "CentralPanel/Oponent/OponentLevel: Newbie", show);
+			Assert.Contains(Lobby + "CentralPanel/Oponent/Level/BarrelIcon/Barrel 1(Clone): (Barrel 1)", show);
+		}
+	}
+
+	[Fact]
 	public void StartingAnotherCharactersTournamentAsksBeforeResettingTheSavedOne()
 	{
 		using (var game = Open("MyCups", () => GameDataManager.Data.CharactersData[Character.Quico].Locked = false))

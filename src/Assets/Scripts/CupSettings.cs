@@ -169,7 +169,7 @@ public class CupSettings : ScriptableObject {
 
 	public CupSettings Clone(CharacterSettings player, List<CharacterSettings> characters)
 	{
-		var clone = new CupSettings();
+		var clone = ScriptableObject.CreateInstance<CupSettings>();
 		clone.Cup = Cup;
 		clone.Icon = Icon;
 
@@ -221,10 +221,14 @@ public class CupSettings : ScriptableObject {
 						{
 							next = (Character)(((int)next + 1) % characters.Count);
 						}
-						while(usedCharacters.Contains(next));
+						while(chrs.Contains(next));
 
 						race.Oponents[i].Character = characters.Find(t => t.Character == next);
 						chrs.Add(next);
+					}
+					else
+					{
+						chrs.Add(race.Oponents[i].Character.Character);
 					}
 				}
 			}

@@ -142,7 +142,7 @@ public class GameDataManager : MonoBehaviour {
 
 	public static GameObject GetBarrelIcon(int level)
 	{
-		return _instance.BarrelSprites[Mathf.Clamp(level, 0, 12) - 1];
+		return _instance.BarrelSprites[Mathf.Clamp(level, 1, 12) - 1];
 	}
 
 	public static string GetLevelName(int level)
