@@ -356,6 +356,19 @@ public class CupsShopTests
 	}
 
 	[Fact]
+	public void WinningTheLastCupAddsNoCupPastIt()
+	{
+		using (var game = Open("MyCups", () => GameDataManager.Data.CupsData[Cup.Cup08].Locked = false))
+		{
+			Do(game, "click " + Cups + "Prev", "frames 1");
+			Start(game);
+			WinCup(game);
+			Assert.Equal(1, GameDataManager.Data.CupsData[Cup.Cup08].Level);
+			Assert.DoesNotContain((Cup)8, Enumerable.Range(0, GameDataManager.Data.CupsData.Count).Select(i => GameDataManager.Data.CupsData[i].Cup));
+		}
+	}
+
+	[Fact]
 	public void StartingAnotherCharactersTournamentAsksBeforeResettingTheSavedOne()
 	{
 		using (var game = Open("MyCups", () => GameDataManager.Data.CharactersData[Character.Quico].Locked = false))

@@ -187,7 +187,7 @@ public class UITournamentView : UISceneView
                 Action = ActionType.WinCup;
             }
 
-            int next = Mathf.Clamp((int)GameDataManager.Settings.Cup.Cup + 1, 0, Enum.GetNames(typeof(Cup)).Length);
+            int next = Mathf.Clamp((int)GameDataManager.Settings.Cup.Cup + 1, 0, Enum.GetNames(typeof(Cup)).Length - 1);
             GameDataManager.Data.CupsData[(Cup)next].Locked = false;
 
             GameDataManager.Data.CupProgress = new CupProgressData();
@@ -248,7 +248,7 @@ public class UITournamentView : UISceneView
 
             }
 
-            int next = Mathf.Clamp((int)GameDataManager.Settings.Cup.Cup + 1, 0, Enum.GetNames(typeof(Cup)).Length);
+            int next = Mathf.Clamp((int)GameDataManager.Settings.Cup.Cup + 1, 0, Enum.GetNames(typeof(Cup)).Length - 1);
             GameDataManager.Data.CupsData[(Cup)next].Locked = false;
             GameDataManager.Data.CupProgress = new CupProgressData();
         }
@@ -341,6 +341,11 @@ public class UITournamentView : UISceneView
             RewardCount.text = "x" + cup.CupRaces[race].RewardCount;
 
             List<CupOponent> oponent = cup.CupRaces[race].Oponents;
+
+            if (OponentBarrelIcon != null)
+            {
+                Destroy(OponentBarrelIcon);
+            }
 
             //Uno o dos oponentes
             if(oponent.Count < 3)
