@@ -207,12 +207,36 @@ public class CupsShopTests
 			Do(game, "click " + Shop + "Lifes/BuyLifes", "frames 1");
 			Assert.Equal(3, GameDataManager.Data.CharactersData[Character.Chavo].Lifes);
 			Assert.Equal(4, GameDataManager.Data.Popsicles);
-			Assert.Contains(Shop + "Popsicles: 4", game.Show());
+			var show = game.Show();
+			Assert.Contains(Shop + "Popsicles: 4", show);
+			Assert.Contains(Shop + "Lifes/LifesContent/Description", show);
+			Assert.DoesNotContain("NoLifesContent", show);
 
 			GameDataManager.Data.Popsicles = 0;
 			GameDataManager.Data.CharactersData[Character.Chavo].Lifes = 1;
 			Do(game, "click " + Shop + "Lifes/BuyLifes", "frames 1");
 			Assert.Equal(1, GameDataManager.Data.CharactersData[Character.Chavo].Lifes);
+		}
+	}
+
+	[Fact]
+	public void AFifthInAppPackShowsNextOnOpeningAndNextPagesTheInApps()
+	{
+		using (var game = Open("Shop", () =>
+		{
+			var pack = ScriptableObject.CreateInstance<ItemSettings>();
+			pack.Type = ItemType.InApp;
+			pack.Price = 14.99f;
+			pack.Quantity = 400;
+			GameAssets.Items.Add(pack);
+		}))
+		{
+			var show = game.Show();
+			Assert.Contains(Shop + "Next [on]", show);
+			Assert.DoesNotContain(Shop + "Prev", show);
+			Do(game, "click " + Shop + "Next", "seconds 1");
+			Assert.Equal(-1425f, At<RectTransform>(Shop + "InApps/Items").anchoredPosition.x);
+			Assert.Contains(Shop + "Prev [on]", game.Show());
 		}
 	}
 

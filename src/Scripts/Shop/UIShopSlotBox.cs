@@ -68,12 +68,12 @@ public class UIShopSlotBox : MonoBehaviour
             }
             else
             {
-                Icon.gameObject.SetActive(false);
+                UnEquipItem();
             }
         }
         else
         {
-            Icon.gameObject.SetActive(false);
+            UnEquipItem();
         }
     }
 

@@ -25,12 +25,11 @@ public class UIShopLifesTabView : UITabView
                 DescriptionText.text = result;
                 text.text = result;
             }
-
-            if (GameDataManager.Data.CurrentCharacterData.Lifes > 0)
-            {
-                LifesContent.SetActive(true);
-                NoLifesContent.SetActive(false);
-            }
+        }
+        if (GameDataManager.Data.CurrentCharacterData.Lifes > 0)
+        {
+            LifesContent.SetActive(true);
+            NoLifesContent.SetActive(false);
         }
         if (GameDataManager.Data.CurrentCharacterData.Lifes == 3)
         {

@@ -49,7 +49,6 @@ public class UIShopView : UISceneView, IAPListener
         CoinsText.text = GameDataManager.Data.Coins.ToString();
         PosiclesText.text = GameDataManager.Data.Popsicles.ToString();
 
-        NextButton.gameObject.SetActive(InAppPages > 1);
         PrevButton.gameObject.SetActive(InAppPages > 1);
 
         var InAppItems = Items.Where(t => t.Type == UI.ItemType.InApp).OrderBy(t => t.Price).ToList();
@@ -67,6 +66,7 @@ public class UIShopView : UISceneView, IAPListener
         }
 
         InAppPages = Mathf.CeilToInt(InAppBoxes.Count / 4f);
+        NextButton.gameObject.SetActive(InAppPages > 1);
 
 
         PowerUpBoxes = new List<UIPowerUpItemBox>();
