@@ -251,6 +251,10 @@ public class UIFBFriendsView : UITabView
 					GameServer.Instance.Facebook.GetFriendsList(FB.AccessToken, OnGameServerFriendsList);
 				}
 			}
+			else
+			{
+				GameServer.Instance.User.Login(SystemInfo.deviceUniqueIdentifier, SystemInfo.deviceUniqueIdentifier, OnGameServerLogin);
+			}
 		}
 	}
 	
@@ -297,6 +301,10 @@ public class UIFBFriendsView : UITabView
 		if (result.code == -1)
 		{
 			Debug.Log("Failed to create user");
+		}
+		else
+		{
+			GameServer.Instance.User.Login(SystemInfo.deviceUniqueIdentifier, SystemInfo.deviceUniqueIdentifier, OnGameServerLogin);
 		}
 	}
 }

@@ -52,6 +52,7 @@ public class FBConnect : MonoBehaviour {
 			if(FB.IsLoggedIn)
 			{
 				FB.Logout();
+				CanPublish = false;
 			}else{
 				FB.Login("public_profile", OnLogin);
 			}
