@@ -289,7 +289,7 @@ public class MenuTests
 	}
 
 	[Theory]
-	[InlineData("StageSelect", "achievements", "leaderboards")]
+	[InlineData("StageSelect", "leaderboards", "leaderboards")]
 	[InlineData("Settings", "achievements", "achievements")]
 	public void GooglePlaySignsInThenOpensItsScreen(string scene, string first, string then)
 	{

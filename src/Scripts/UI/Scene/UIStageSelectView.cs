@@ -64,7 +64,7 @@ public class UIStageSelectView : UISceneView
     {
         if (result)
         {
-            Social.ShowAchievementsUI();
+            Social.ShowLeaderboardUI();
         }
     }
 }
