@@ -188,7 +188,7 @@ public class SlpashScreen : MonoBehaviour {
 					imageScript.sprite = screensValmedor[2];
 				}
 			}
-			else if(aspectRatio < 1.79)
+			else
 			{
 				if(state == Splash.slang)
 				{
