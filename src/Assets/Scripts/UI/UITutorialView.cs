@@ -17,7 +17,7 @@ public class UITutorialView : UIView
 		gameObject.SetActive(true);
 
 		NextButton.interactable = false;
-		PositonText.text = "<size=60>1</size>/6";
+		PositonText.text = "<size=60>1</size>/" + Steps.Length;
 
 		foreach (GameObject step in Steps)
 		{
@@ -46,6 +46,7 @@ public class UITutorialView : UIView
 		else
 		{
 			Steps[CurrentStep].SetActive(true);
+			PositonText.text = "<size=60>" + (CurrentStep + 1) + "</size>/" + Steps.Length;
 		}
 	}
 
