@@ -207,12 +207,36 @@ public class CupsShopTests
 			Do(game, "click " + Shop + "Lifes/BuyLifes", "frames 1");
 			Assert.Equal(3, GameDataManager.Data.CharactersData[Character.Chavo].Lifes);
 			Assert.Equal(4, GameDataManager.Data.Popsicles);
-			Assert.Contains(Shop + "Popsicles: 4", game.Show());
+			var show = game.Show();
+			Assert.Contains(Shop + "Popsicles: 4", show);
+			Assert.Contains(Shop + "Lifes/LifesContent/Description", show);
+			Assert.DoesNotContain("NoLifesContent", show);
 
 			GameDataManager.Data.Popsicles = 0;
 			GameDataManager.Data.CharactersData[Character.Chavo].Lifes = 1;
 			Do(game, "click " + Shop + "Lifes/BuyLifes", "frames 1");
 			Assert.Equal(1, GameDataManager.Data.CharactersData[Character.Chavo].Lifes);
+		}
+	}
+
+	[Fact]
+	public void AFifthInAppPackShowsNextOnOpeningAndNextPagesTheInApps()
+	{
+		using (var game = Open("Shop", () =>
+		{
+			var pack = ScriptableObject.CreateInstance<ItemSettings>();
+			pack.Type = ItemType.InApp;
+			pack.Price = 14.99f;
+			pack.Quantity = 400;
+			GameAssets.Items.Add(pack);
+		}))
+		{
+			var show = game.Show();
+			Assert.Contains(Shop + "Next [on]", show);
+			Assert.DoesNotContain(Shop + "Prev", show);
+			Do(game, "click " + Shop + "Next", "seconds 1");
+			Assert.Equal(-1425f, At<RectTransform>(Shop + "InApps/Items").anchoredPosition.x);
+			Assert.Contains(Shop + "Prev [on]", game.Show());
 		}
 	}
 
@@ -334,6 +358,37 @@ public class CupsShopTests
 			WinCup(game);
 			Assert.Equal(2, GameDataManager.Data.CupsData[Cup.Cup01].Level);
 			Assert.Equal(new[] { Character.Chavo, Character.Quico }, GameDataManager.Data.CupsData[Cup.Cup01].Completed);
+		}
+	}
+
+	[Fact]
+	public void AnOponentSharingThePlayersCharacterGivesWayToOneNotInTheRaceAndLevelZeroShowsTheFirstBarrel()
+	{
+		using (var game = Open("MyCups", () =>
+		{
+			var race = GameAssets.Cups[0].CupRaces[0];
+			race.Oponents[0].Level = 0;
+			race.Oponents.Add(new CupOponent { Character = GameAssets.Characters[0], Level = 0 });
+		}))
+		{
+			Start(game);
+			var show = game.Show();
+			Assert.Contains(Lobby + "CentralPanel/Oponent/OponentName: Quico y Popis", show);
+			Assert.Contains(Lobby + "CentralPanel/Oponent/OponentLevel: Newbie", show);
+			Assert.Contains(Lobby + "CentralPanel/Oponent/Level/BarrelIcon/Barrel 1(Clone): (Barrel 1)", show);
+		}
+	}
+
+	[Fact]
+	public void WinningTheLastCupAddsNoCupPastIt()
+	{
+		using (var game = Open("MyCups", () => GameDataManager.Data.CupsData[Cup.Cup08].Locked = false))
+		{
+			Do(game, "click " + Cups + "Prev", "frames 1");
+			Start(game);
+			WinCup(game);
+			Assert.Equal(1, GameDataManager.Data.CupsData[Cup.Cup08].Level);
+			Assert.DoesNotContain((Cup)8, Enumerable.Range(0, GameDataManager.Data.CupsData.Count).Select(i => GameDataManager.Data.CupsData[i].Cup));
 		}
 	}
 
