@@ -48,7 +48,8 @@ public class LegacyTests
 			var kart = Host.Find("KartMain").transform;
 			Assert.True(kart.eulerAngles.y > 10 && kart.eulerAngles.y < 30);
 			Assert.True(Vector3.Distance(kart.position, start) > 9);
-			Assert.Equal(10f / 30, At("Mover").x - mover.x, 3);
+			// Held, the arrow moves the Mover each frame.
+			Assert.Equal(10 * 10f / 30, At("Mover").x - mover.x, 3);
 			Assert.True(At("KartTest").z > 15);
 			var camera = At("Main Camera");
 			Assert.True(Vector3.Distance(camera, kart.position - kart.forward * 10 + kart.up * 3) < 0.01f);

@@ -9,11 +9,11 @@ public class Mover : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(Input.GetKeyDown(KeyCode.RightArrow))
+		if(Input.GetKey(KeyCode.RightArrow))
 		{
 			transform.Translate(transform.right * Time.deltaTime * 10,Space.World);
 		}
-		if(Input.GetKeyDown(KeyCode.LeftArrow))
+		if(Input.GetKey(KeyCode.LeftArrow))
 		{
 			transform.Translate(-transform.right * Time.deltaTime * 10,Space.World);
 		}
