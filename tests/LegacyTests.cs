@@ -54,6 +54,10 @@ public class LegacyTests
 			var camera = At("Main Camera");
 			Assert.True(Vector3.Distance(camera, kart.position - kart.forward * 10 + kart.up * 3) < 0.01f);
 			Assert.True(Vector3.Distance(At("NewCamera"), kart.position) < 6);
+			// Turned, the test kart drives straight ahead along its heading.
+			var from = kart.position;
+			game.Run("frames 3");
+			Assert.True(Vector3.Angle(kart.position - from, kart.forward) < 0.1f);
 			game.Run("key LeftArrow down", "frames 30", "key LeftArrow up", "frames 1");
 			Assert.True(kart.eulerAngles.y > 300);
 		}

@@ -64,6 +64,6 @@ public class TestKart : MonoBehaviour
 			StartCoroutine(kartAnim.TurnAnimation(turnVelocity * Time.deltaTime * rotDir));
 		}
 
-		transform.Translate(transform.forward * speed * Time.deltaTime);
+		transform.Translate(Vector3.forward * speed * Time.deltaTime);
 	}
 }
