@@ -60,6 +60,9 @@ public class LegacyTests
 			Assert.True(Vector3.Angle(kart.position - from, kart.forward) < 0.1f);
 			game.Run("key LeftArrow down", "frames 30", "key LeftArrow up", "frames 1");
 			Assert.True(kart.eulerAngles.y > 300);
+			// Heading west while KartControl's dir stays north, the test follow camera is drawn behind dir: south of the kart.
+			game.Run("key LeftArrow down", "frames 40", "key LeftArrow up", "frames 20");
+			Assert.True(At("NewCamera").z - kart.position.z < -0.05f);
 		}
 	}
 

@@ -105,7 +105,6 @@ public class NewCamera : BaseCamera
         {
             case CameraState.Follow:
                 direccion = kartScript.dir;
-                direccion = targetTransform.InverseTransformDirection(direccion);              
                 hor = new Vector3(direccion.x, -height / distance, direccion.z) * -distance;
  
                 hor = Vector3.SmoothDamp(cachedTransform.position - targetTransform.position, hor, ref smootheRefTurn, 4f);
