@@ -165,6 +165,10 @@ public class HazardTests
 			game.Run("frames 10");
 			Assert.NotEqual(rocked, ship.rotation);
 			Assert.NotEqual(spun, umbrella.eulerAngles.z);
+			// The ship swings about 2° to each side in turn.
+			var tilts = Enumerable.Range(0, 30).Select(i => { game.Run("frames 1"); return Mathf.DeltaAngle(0, ship.eulerAngles.x); }).ToArray();
+			Assert.InRange(tilts.Min(), -2.5f, -1.5f);
+			Assert.InRange(tilts.Max(), 1.5f, 2.5f);
 			game.Run("click HUD/PauseButton", "frames 1");
 			rocked = ship.rotation;
 			game.Run("frames 10");

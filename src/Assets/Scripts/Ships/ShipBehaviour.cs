@@ -27,7 +27,7 @@ public class ShipBehaviour : OptimizedGameObject {
 		if(turnLeft){
 			cachedTransform.Rotate(Vector3.left * Time.deltaTime * speed);
 			speed = 8;
-			if(cachedTransform.rotation.eulerAngles.x > 358){
+			if(cachedTransform.rotation.eulerAngles.x < 358 && cachedTransform.rotation.eulerAngles.x > 180){
 				turnLeft = false;
 				turnRight = true;
 				changeSpeed = true;
@@ -36,7 +36,7 @@ public class ShipBehaviour : OptimizedGameObject {
 		if(turnRight){
 			cachedTransform.Rotate(Vector3.right * Time.deltaTime * speed);
 			speed = 8;
-			if(cachedTransform.rotation.eulerAngles.x > 358){
+			if(cachedTransform.rotation.eulerAngles.x > 2 && cachedTransform.rotation.eulerAngles.x < 180){
 				turnLeft = true;
 				turnRight = false;
 				changeSpeed = false;
