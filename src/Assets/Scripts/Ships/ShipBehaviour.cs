@@ -26,7 +26,6 @@ public class ShipBehaviour : OptimizedGameObject {
 	void behaviour(){
 		if(turnLeft){
 			cachedTransform.Rotate(Vector3.left * Time.deltaTime * speed);
-			speed = 8;
 			if(cachedTransform.rotation.eulerAngles.x < 358 && cachedTransform.rotation.eulerAngles.x > 180){
 				turnLeft = false;
 				turnRight = true;
@@ -35,7 +34,6 @@ public class ShipBehaviour : OptimizedGameObject {
 		}
 		if(turnRight){
 			cachedTransform.Rotate(Vector3.right * Time.deltaTime * speed);
-			speed = 8;
 			if(cachedTransform.rotation.eulerAngles.x > 2 && cachedTransform.rotation.eulerAngles.x < 180){
 				turnLeft = true;
 				turnRight = false;
