@@ -158,6 +158,17 @@ public class HazardTests
 	{
 		using (var game = Started(stage: "Chavopulco", seconds: 5))
 		{
+			// Speeding up after the start, each frame the wheels turn by what the kart drives at its speed.
+			var back = Player.transform.Find("Mesh/WheelBackLeft");
+			for (var i = 0; i < 5; i++)
+			{
+				var rolled = back.localRotation;
+				var speed = Player.speed;
+				game.Run("frames 1");
+				var step = Vector3.Angle(rolled * Vector3.up, back.localRotation * Vector3.up);
+				Assert.InRange(step, Math.Min(speed, Player.speed) * 50 / 30 - 0.5f, Math.Max(speed, Player.speed) * 50 / 30 + 0.5f);
+			}
+
 			var ship = GameObject.Find("Barco1").transform;
 			var umbrella = GameObject.Find("Sombrilla1").transform;
 			var rocked = ship.rotation;
@@ -183,7 +194,6 @@ public class HazardTests
 			// The wheels turn with the speed; the front ones steer (away from the rivals, whose bumps take the input).
 			Place(Player, new Vector3(75, 1, 30), 180);
 			var wheel = Player.transform.Find("Mesh/WheelFrontLeft");
-			var back = Player.transform.Find("Mesh/WheelBackLeft");
 			var turned = wheel.localRotation;
 			game.Run("touch right", "frames 10");
 			Assert.NotEqual(turned, wheel.localRotation);

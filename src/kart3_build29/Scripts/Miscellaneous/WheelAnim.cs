@@ -11,6 +11,7 @@ public class WheelAnim : MonoBehaviour {
 	public GameObject backRightW;
 
 	private Transform carTransform;
+	private float wheelRot;
 
 	private string tTag;
 
@@ -44,17 +45,19 @@ public class WheelAnim : MonoBehaviour {
 	{
 		if (tTag == "Player")
 		{
-			frontLeftW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (Time.time * kartScript.speed * 50, 270 + kartScript.wheelTurn, 0);
-			frontRightW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (Time.time * kartScript.speed * 50, 270 + kartScript.wheelTurn, 0);
-			backLeftW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (Time.time * kartScript.speed * 50, 270, 0);
-			backRightW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (Time.time * kartScript.speed * 50, 270, 0);
+			wheelRot += Time.deltaTime * kartScript.speed * 50;
+			frontLeftW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (wheelRot, 270 + kartScript.wheelTurn, 0);
+			frontRightW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (wheelRot, 270 + kartScript.wheelTurn, 0);
+			backLeftW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (wheelRot, 270, 0);
+			backRightW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (wheelRot, 270, 0);
 		}
 		else if (tTag == "AI")
 		{
-			frontLeftW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (Time.time * aiScript.speed * 50, 270 + aiScript.wheelTurn, 0);
-			frontRightW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (Time.time * aiScript.speed * 50, 270 + aiScript.wheelTurn, 0);
-			backLeftW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (Time.time * aiScript.speed * 50, 270, 0);
-			backRightW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (Time.time * aiScript.speed * 50, 270, 0);
+			wheelRot += Time.deltaTime * aiScript.speed * 50;
+			frontLeftW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (wheelRot, 270 + aiScript.wheelTurn, 0);
+			frontRightW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (wheelRot, 270 + aiScript.wheelTurn, 0);
+			backLeftW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (wheelRot, 270, 0);
+			backRightW.transform.localRotation = Quaternion.Euler (0, 90, 0) * Quaternion.Euler (wheelRot, 270, 0);
 		}
 	}
 }
