@@ -81,6 +81,10 @@ public static partial class Scenes
 		Build.Add<SmoothSlopes>(slope).track = 1 << KartPrefab.TrackLayer;
 		Build.Add<GravityBehavior>(slope).track = 1 << KartPrefab.TrackLayer;
 		Build.Add<TrackDetect>(slope);
+		// A ramp of the track ahead of the slope object, where SmoothSlopes looks along its forward.
+		var ramp = Solid("Ramp", new Vector3(5, 0, 6), new Vector3(4, 1, 8), "Track");
+		ramp.layer = KartPrefab.TrackLayer;
+		ramp.transform.rotation = Quaternion.Euler(-20, 0, 0);
 
 		var camera = Build.Obj("Main Camera", null, "MainCamera");
 		Build.Add<Camera>(camera);

@@ -67,6 +67,18 @@ public class LegacyTests
 	}
 
 	[Fact]
+	public void TheSlopeTestObjectLeansWithTheRampAhead()
+	{
+		using (var game = new Game("TestScenes"))
+		{
+			game.Run("frames 2");
+			var slope = Host.Find("Slope").transform;
+			Assert.True(Vector3.Angle(Host.Find("Ramp").transform.up, slope.up) < 0.5f);
+			Assert.True(Vector3.Angle(Vector3.right, slope.right) < 0.5f);
+		}
+	}
+
+	[Fact]
 	public void NumberKeysSwitchTracksAndRReloads()
 	{
 		using (var game = new Game("TestScenes"))

@@ -39,7 +39,7 @@ public class SmoothSlopes : MonoBehaviour
 
     void GetSlopes()
     {       
-        Quaternion rot =  Quaternion.Euler(targetSlope);
+        Quaternion rot =  Quaternion.LookRotation(Vector3.Cross(transform.right, targetSlope), targetSlope);
         transform.rotation = rot;
     }
     
