@@ -73,7 +73,9 @@ public static partial class Scenes
 		Build.Add<Mover>(Build.Obj("Mover"));
 		var seeker = Build.Add<follow>(Build.Obj("Follow"));
 		seeker.enemyObject = kart.transform;
-		seeker.targets = new[] { Build.Obj("Target0", seeker.transform), Build.Obj("Target1", seeker.transform) };
+		// SetTarget picks the first two at random, the fourth when the kart is near.
+		seeker.targets = new GameObject[4];
+		for (var i = 0; i < 4; i++) seeker.targets[i] = Build.Obj("Target" + i, seeker.transform);
 		Build.Add<scalePrefab>(Build.Obj("ScalePrefab"));
 
 		var slope = Solid("Slope", new Vector3(5, 2, 0), new Vector3(1, 1, 2));

@@ -47,7 +47,6 @@ public class follow : MonoBehaviour {
                 targetChageTimer = targetChageTime;
             }
         }
-        target = 1;
         return targets[target].transform.localPosition;
     }
 
