@@ -9,6 +9,6 @@ public class RayRotation : MonoBehaviour {
 	}
 	
 	void Update () {
-		t.Rotate(t.forward, -30 * Time.deltaTime, Space.Self);
+		t.Rotate(Vector3.forward, -30 * Time.deltaTime, Space.Self);
 	}
 }
