@@ -59,7 +59,7 @@ public class TestKart : MonoBehaviour
 				rotDir = -1f;
 			}
 
-			transform.Rotate(transform.up, turnVelocity * Time.deltaTime * rotDir);
+			transform.Rotate(Vector3.up, turnVelocity * Time.deltaTime * rotDir);
 			
 			StartCoroutine(kartAnim.TurnAnimation(turnVelocity * Time.deltaTime * rotDir));
 		}
