@@ -73,7 +73,9 @@ public static partial class Scenes
 		Build.Add<Mover>(Build.Obj("Mover"));
 		var seeker = Build.Add<follow>(Build.Obj("Follow"));
 		seeker.enemyObject = kart.transform;
-		seeker.targets = new[] { Build.Obj("Target0", seeker.transform), Build.Obj("Target1", seeker.transform) };
+		// SetTarget picks the first two at random, the fourth when the kart is near.
+		seeker.targets = new GameObject[4];
+		for (var i = 0; i < 4; i++) seeker.targets[i] = Build.Obj("Target" + i, seeker.transform);
 		Build.Add<scalePrefab>(Build.Obj("ScalePrefab"));
 
 		var slope = Solid("Slope", new Vector3(5, 2, 0), new Vector3(1, 1, 2));
@@ -81,6 +83,10 @@ public static partial class Scenes
 		Build.Add<SmoothSlopes>(slope).track = 1 << KartPrefab.TrackLayer;
 		Build.Add<GravityBehavior>(slope).track = 1 << KartPrefab.TrackLayer;
 		Build.Add<TrackDetect>(slope);
+		// A ramp of the track ahead of the slope object, where SmoothSlopes looks along its forward.
+		var ramp = Solid("Ramp", new Vector3(5, 0, 6), new Vector3(4, 1, 8), "Track");
+		ramp.layer = KartPrefab.TrackLayer;
+		ramp.transform.rotation = Quaternion.Euler(-20, 0, 0);
 
 		var camera = Build.Obj("Main Camera", null, "MainCamera");
 		Build.Add<Camera>(camera);

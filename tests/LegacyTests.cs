@@ -48,13 +48,33 @@ public class LegacyTests
 			var kart = Host.Find("KartMain").transform;
 			Assert.True(kart.eulerAngles.y > 10 && kart.eulerAngles.y < 30);
 			Assert.True(Vector3.Distance(kart.position, start) > 9);
-			Assert.Equal(10f / 30, At("Mover").x - mover.x, 3);
+			// Held, the arrow moves the Mover each frame.
+			Assert.Equal(10 * 10f / 30, At("Mover").x - mover.x, 3);
 			Assert.True(At("KartTest").z > 15);
 			var camera = At("Main Camera");
 			Assert.True(Vector3.Distance(camera, kart.position - kart.forward * 10 + kart.up * 3) < 0.01f);
 			Assert.True(Vector3.Distance(At("NewCamera"), kart.position) < 6);
+			// Turned, the test kart drives straight ahead along its heading.
+			var from = kart.position;
+			game.Run("frames 3");
+			Assert.True(Vector3.Angle(kart.position - from, kart.forward) < 0.1f);
 			game.Run("key LeftArrow down", "frames 30", "key LeftArrow up", "frames 1");
 			Assert.True(kart.eulerAngles.y > 300);
+			// Heading west while KartControl's dir stays north, the test follow camera is drawn behind dir: south of the kart.
+			game.Run("key LeftArrow down", "frames 40", "key LeftArrow up", "frames 20");
+			Assert.True(At("NewCamera").z - kart.position.z < -0.05f);
+		}
+	}
+
+	[Fact]
+	public void TheSlopeTestObjectLeansWithTheRampAhead()
+	{
+		using (var game = new Game("TestScenes"))
+		{
+			game.Run("frames 2");
+			var slope = Host.Find("Slope").transform;
+			Assert.True(Vector3.Angle(Host.Find("Ramp").transform.up, slope.up) < 0.5f);
+			Assert.True(Vector3.Angle(Vector3.right, slope.right) < 0.5f);
 		}
 	}
 

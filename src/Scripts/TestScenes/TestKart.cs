@@ -59,11 +59,11 @@ public class TestKart : MonoBehaviour
 				rotDir = -1f;
 			}
 
-			transform.Rotate(transform.up, turnVelocity * Time.deltaTime * rotDir);
+			transform.Rotate(Vector3.up, turnVelocity * Time.deltaTime * rotDir);
 			
 			StartCoroutine(kartAnim.TurnAnimation(turnVelocity * Time.deltaTime * rotDir));
 		}
 
-		transform.Translate(transform.forward * speed * Time.deltaTime);
+		transform.Translate(Vector3.forward * speed * Time.deltaTime);
 	}
 }
