@@ -280,6 +280,26 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void Pelota_FiredByTheLeaderRunsOnThroughTheEndOfASplitRoad()
+	{
+		using (var game = Started())
+		{
+			// The player leads; the second checkpoint is where a split road joins the main one again, and the ball goes on past it.
+			Park(0, 1, 2, 3, 4);
+			Place(Player, new Vector3(-62, 1, 14), 0);
+			game.Run("frames 4");
+			Assert.Equal(1, Player.rankScript.racePosition);
+			var join = RaceManager.Instance.checkPoints[1];
+			join.GetComponent<CheckPointInfo>().isLastSubPoint = true;
+			UsePicked(game, PowerUp.Pelota);
+			var ball = Out("pelotaQuico").GetComponent<PelotaController>();
+			Assert.Null(ball.objective);
+			Assert.NotSame(join.transform, ball.currentWayPoint);
+			Assert.True(Until(game, () => ball.currentWayPoint == RaceManager.Instance.checkPoints[2].transform, 60));
+		}
+	}
+
+	[Fact]
 	public void Pelota_AimedAtThePlayerShowsTheWarningUntilItHits()
 	{
 		using (var game = Started())

@@ -58,6 +58,7 @@ public class PelotaController : BaseKart
         target = ChooseNode(positionsWaypoints[waypointIndex].gameObject);
 
         SetObjective(MonoSingleton<RaceManager>.Instance.GetRankScript(controller).racePosition);
+        noObjective = pelotaState == PelotaState.NoObjective;
         Debug.Log("pelota set up");
 
         slopeDetectScript.SlopeDetectionFunc();
