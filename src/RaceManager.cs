@@ -410,7 +410,7 @@ public class RaceManager : MonoSingleton<RaceManager>
             }
             else
             {
-                sum = Vector3.Project(finishLine.transform.position - kart.transform.position, (lastCheckPoint.transform.position - finishLine.transform.position).normalized).magnitude;
+                sum = -Vector3.Project(finishLine.transform.position - kart.transform.position, (lastCheckPoint.transform.position - finishLine.transform.position).normalized).magnitude;
             }
         }
         else if (s == "AI")
@@ -458,7 +458,7 @@ public class RaceManager : MonoSingleton<RaceManager>
             }
             else
             {
-                sum = Vector3.Project(finishLine.transform.position - kart.transform.position, (lastCheckPoint.transform.position - finishLine.transform.position).normalized).magnitude;
+                sum = -Vector3.Project(finishLine.transform.position - kart.transform.position, (lastCheckPoint.transform.position - finishLine.transform.position).normalized).magnitude;
             }
         }
         GetRankScript(kart).distance = sum;

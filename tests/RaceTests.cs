@@ -204,6 +204,22 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void OffTheGridTheKartsNearerTheLineRankAhead()
+	{
+		using (var game = Race())
+		{
+			// GO: every kart still behind the finish line, on lap 0; the player's place is the front one.
+			game.Run("frames 1");
+			Assert.True(Until(game, () => Player.driveMode == BaseKart.DriveMode.Drive, 150));
+			game.Run("frames 4");
+			var ranks = RaceManager.Instance.rankScripts;
+			Assert.All(ranks, r => Assert.True(r.lap == 0 && r.transform.position.z < 0));
+			Assert.All(ranks, a => Assert.All(ranks, b => Assert.True(a.transform.position.z < b.transform.position.z + 1 || a.racePosition < b.racePosition)));
+			Assert.Contains("HUD/Position: <size=60>1</size>/6", game.Show());
+		}
+	}
+
+	[Fact]
 	public void RivalsDriveTheTrackThemselvesAndKeepUpWithThePlayer()
 	{
 		using (var game = Started())
