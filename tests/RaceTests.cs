@@ -109,6 +109,21 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void AtFifteenFramesASecondTheCountdownStillStartsTheRace()
+	{
+		using (var game = Race())
+		{
+			// Frames of 1/15 s from the kart's start on.
+			game.Run("frames 1");
+			Time.timeScale = 2;
+			game.Run("frames 75");
+			Assert.Contains("> Audio: Conteo_Final from SoundEffect", game.Show());
+			Assert.All(RaceManager.Instance.competitors, k => Assert.Equal(BaseKart.DriveMode.Drive, k.GetComponent<BaseKart>().driveMode));
+			Assert.DoesNotContain("HUD/Countdown", game.Show());
+		}
+	}
+
+	[Fact]
 	public void TouchingAHalfOfTheScreenSteersThatWay()
 	{
 		using (var game = Started())

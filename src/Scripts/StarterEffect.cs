@@ -149,7 +149,7 @@ public class StarterEffect : OptimizedGameObject {
             curentImage.sprite = images[3];
 
         curentImage.SetNativeSize();
-        StartCoroutine(NumberAnimation());
+        Coroutine goAnimation = StartCoroutine(NumberAnimation());
          timer = 0.5f;
         while (timer > 0)
         {
@@ -161,7 +161,7 @@ public class StarterEffect : OptimizedGameObject {
             yield return null;
         }
 
-        
+        yield return goAnimation;
         curentImage.gameObject.SetActive(false);
         
     }
