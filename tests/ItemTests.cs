@@ -214,6 +214,36 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void Canicas_DroppedWithEveryPooledTrapOutStillFallBehindTheKart()
+	{
+		using (var game = Started())
+		{
+			// The player drops marbles along the top road until the pool's ten are all out.
+			Park(0, 1, 2, 3, 4);
+			var pool = NewObjectPoolerScript.current.pooledObjects["canicas"];
+			for (var i = 0; i < pool.Count; i++)
+			{
+				Place(Player, new Vector3(-30 + 8 * i, 1, 55), 90);
+				PowerUpManager.Instance.EnablePowerUp(Player.transform, (int)PowerUp.Canicas, "Player");
+				game.Run("frames 6");
+			}
+			Assert.All(pool, t => Assert.True(t.activeSelf));
+			Place(Player, new Vector3(-40, 1, -55), 270);
+			PowerUpManager.Instance.EnablePowerUp(Player.transform, (int)PowerUp.Canicas, "Player");
+			var trap = pool.Last();
+			Assert.Equal(11, pool.Count);
+			Assert.Equal(Player.transform, trap.transform.parent);
+			Assert.InRange(Player.transform.InverseTransformPoint(trap.transform.position).z, -2.3f, -1.9f);
+			// Driven over, it is marbles like the others.
+			game.Run("frames 6");
+			Place(Player, trap.transform.position + new Vector3(4, 0, 0), 270);
+			game.Run("frames 6");
+			Assert.False(trap.activeSelf);
+			Assert.Equal(BaseKart.DriveMode.Slide, Player.driveMode);
+		}
+	}
+
+	[Fact]
 	public void Pinata_TheRivalThatDrivesIntoItFlips()
 	{
 		using (var game = Started())

@@ -72,7 +72,9 @@ public class NewObjectPoolerScript : MonoBehaviour
 		}
         if (willGrow)
         {
-            GameObject obj = Instantiate(pooledObjects[poolObjectName][0]) as GameObject;
+            GameObject obj = Instantiate(System.Array.Find(pooledObject, p => p.name == poolObjectName), spawnPosition, spawnRotation) as GameObject;
+            obj.name = poolObjectName;
+            if (isParent) obj.transform.parent = spawner.transform;
             pooledObjects[poolObjectName].Add(obj);
 
             return obj;
