@@ -68,6 +68,7 @@ public class ItemTests
 			var barrel = Host.Find("Items/Barrel#2");
 			Assert.False(barrel.GetComponent<MeshRenderer>().enabled || barrel.GetComponent<BoxCollider>().enabled);
 			Assert.True(barrel.GetComponentInChildren<ParticleSystem>().isPlaying);
+			var hit = Time.time;
 			Assert.Contains("Tomar_Item_Barril", Playing());
 			game.Run("frames 15");
 			Assert.True(Player.hasPowerUp && Rival(0).hasPowerUp);
@@ -87,6 +88,7 @@ public class ItemTests
 			Assert.False(Host.Find("Items/Barrel#6").GetComponent<MeshRenderer>().enabled);
 			Assert.Equal(item, (PowerUp)Player.powerUp);
 			Assert.Equal(new[] { Reel + "/Mask/" + item + ": (PowerUp " + item + ")" }, game.Show().Split('\n').Where(l => l.StartsWith(Reel + "/Mask/")));
+			game.Run("frames " + Math.Max(0, Mathf.CeilToInt((hit + 5 - Time.time) * 30)));
 			Assert.True(barrel.GetComponent<MeshRenderer>().enabled && barrel.GetComponent<BoxCollider>().enabled);
 		}
 	}
@@ -118,9 +120,19 @@ public class ItemTests
 			Assert.Equal(PowerUp.Corneta, draw(1, 0));
 			Assert.Equal(PowerUp.Pinata, draw(3, 30));
 			Assert.Equal(PowerUp.Pelota, draw(6, 5));
+			// A gap past the farthest distance takes the last place's odds, not those of the last draw.
+			Assert.Equal(PowerUp.Corneta, draw(1, 0));
+			Assert.Equal(PowerUp.Pelota, draw(3, 200));
 			// The reel shows the first item drawn until it is used.
 			game.Run("click " + Reel);
 			Assert.Equal(new[] { Reel + "/Mask/Corneta: (PowerUp Corneta)" }, game.Show().Split('\n').Where(l => l.StartsWith(Reel + "/Mask/")));
+
+			// One roll against the list: the leader's first three slots at a quarter, a quarter and a half.
+			for (var i = 0; i < items.probabilities1.Length; i++) items.probabilities1[i] = new[] { 25, 25, 50 }.ElementAtOrDefault(i);
+			var drawn = Enumerable.Range(0, 400).Select(n => draw(1, 0)).ToList();
+			Assert.InRange(drawn.Count(p => p == PowerUp.Algodon), 70, 130);
+			Assert.InRange(drawn.Count(p => p == PowerUp.Cohete), 70, 130);
+			Assert.InRange(drawn.Count(p => p == PowerUp.Torta), 170, 230);
 		}
 	}
 

@@ -83,6 +83,7 @@ public class PowerUpManager : MonoSingleton<PowerUpManager>
     private void AssignProbabilities(float distance1, float distance2, int lap1, int lap2, int pos)
     {
         float calculatedDistance = distance2 + (lap2 - lap1) * (finishLineCheckPoint.distanceToStart) - distance1;
+        currentProbabilities = probabilities[7];
         for (int i = 0; i < distances.Length; i++)
         {
             if (calculatedDistance < distances[i])
@@ -231,13 +232,14 @@ public class PowerUpManager : MonoSingleton<PowerUpManager>
         }
 
         int currentProb = 0;
+        int roll = Random.Range(0, 100);
 
         if (currentProbabilities != null && currentProbabilities.Length != 0)
         {
             for (int i = 0; i < currentProbabilities.Length; i++)
             {
                 currentProb += currentProbabilities[i];
-                if (Random.Range(0, 100) < currentProb)
+                if (roll < currentProb)
                 {
                     return powerUpsArrangement[i];
                 }
