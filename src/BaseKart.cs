@@ -1329,10 +1329,7 @@ public class BaseKart : OptimizedGameObject
             }
             yield return null;
         }
-        if ( typeOfPlayer == "Player" )
-        {
-            SoundManager.Instance.RemoveSound( algSound );
-        }
+        SoundManager.Instance.RemoveSound( algSound );
         maxSpeed = iniMaxSpeed;
         accelleration = iniAccelleraton;
         turnSpeed = iniTurnSpeed;

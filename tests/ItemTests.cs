@@ -438,6 +438,10 @@ public class ItemTests
 			Assert.False(rival.hasPowerUp);
 			Assert.True(rival.isAlgodon && rival.algodon.activeSelf);
 			Assert.Equal(42, rival.maxSpeed);
+			Assert.Contains("Algodon2", Playing());
+			game.Run("seconds 5.2");
+			Assert.False(rival.isAlgodon);
+			Assert.DoesNotContain("Algodon2", Playing());
 		}
 	}
 
