@@ -1014,11 +1014,11 @@ public class BaseKart : OptimizedGameObject
     {
         if ( isAlgodon )
         {
-            yield return null;
+            yield break;
         }
         if ( isTorta )
         {
-            yield return null;
+            yield break;
         }
         if ( isCanica )
         {
@@ -1261,12 +1261,12 @@ public class BaseKart : OptimizedGameObject
 
             if ( isAlgodon )
             {
-                yield return null;
+                yield break;
             }
 
             if ( isCohete )
             {
-                yield return null;
+                yield break;
             }
         }
         ResetValues();
@@ -1383,12 +1383,12 @@ public class BaseKart : OptimizedGameObject
             if ( isAlgodon )
             {
                 isCanica = false;
-                yield return null;
+                yield break;
             }
             if ( isCohete )
             {
                 isCanica = false;
-                yield return null;
+                yield break;
             }
         }
 

@@ -187,6 +187,22 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void Torta_KeepsItsSpeedOverASpeedStrip()
+	{
+		using (var game = Started())
+		{
+			// East along the top road, over the speed strip with the pie on.
+			Park(0, 1, 2, 3, 4);
+			Place(Player, new Vector3(-40, 1, 75), 90);
+			UsePicked(game, PowerUp.Torta);
+			game.Run("seconds 1.8");
+			Assert.True(Player.transform.position.x > -15);
+			Assert.True(Player.isTorta);
+			Assert.Equal(40, Player.maxSpeed);
+		}
+	}
+
+	[Fact]
 	public void Algodon_BoostsAndShrugsOffATrap()
 	{
 		using (var game = Started())
