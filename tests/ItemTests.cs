@@ -364,6 +364,8 @@ public class ItemTests
 		{
 			// Florinda right behind the player, the rest out of the way: her ball is for the player.
 			var florinda = Rival(2);
+			var warning = GameObject.Find("HUD/PelotaIndicator").transform;
+			var x = warning.position.x;
 			Park(0, 1, 3, 4);
 			Place(Player, new Vector3(-62, 1, 14), 0);
 			Place(florinda, new Vector3(-66, 1, 5), 0);
@@ -376,6 +378,9 @@ public class ItemTests
 			Assert.Equal(Player.gameObject, ball.objective);
 			game.Run("frames 2");
 			Assert.True(GameObject.Find("HUD/PelotaIndicator").GetComponent<Image>().enabled);
+			// It stands a step to the side the ball comes from.
+			game.Run("frames 2");
+			Assert.InRange(warning.position.x, x - 6, x + 5);
 			for (var f = 0; f < 60 && Player.driveMode != BaseKart.DriveMode.HardHit; f++) game.Run("frames 1");
 			Assert.True(Player.isPelota);
 			Assert.Contains("Pelota2", Playing());

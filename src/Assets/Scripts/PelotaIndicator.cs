@@ -58,13 +58,13 @@ public class PelotaIndicator : MonoBehaviour {
 		
 		if(cameraRelative.x > 0){
 			Debug.LogWarning(" :: " + cameraRelative.x);
-			tempVector = imagePelota.transform.position;
+			tempVector = imagePosInitial;
 			tempVector.x += 5;
 			imagePelota.transform.position = tempVector;
 		}
 		else {
 			Debug.LogWarning(" :: " + cameraRelative.x);
-			tempVector = imagePelota.transform.position;
+			tempVector = imagePosInitial;
 			tempVector.x -= 6;
 			imagePelota.transform.position = tempVector;
 		}
