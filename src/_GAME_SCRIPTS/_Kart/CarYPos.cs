@@ -52,7 +52,7 @@ public class CarYPos : OptimizedGameObject {
 		dir = Vector3.Lerp(pos,hitPoint + dir,lerpRate); 
         
         
-		LastTrackPos = hitPoint + dir; 
+		LastTrackPos = dir; 
 			
 		
 		
