@@ -187,7 +187,7 @@ c = RaceManager.Instance.GetMainCheckPointInfo(kartScript.currentWayPoint.gameOb
 							}
 		}else{	
 							if(c.isSubPath){
-								dir = kartScript.positionsWaypoints[kartScript.waypointIndex].InverseTransformPoint(cachedTransform.position);
+								dir = kartScript.positionsWaypoints[kartScript.waypointIndex].position - cachedTransform.position;
 							}else{
 								dir = kartScript.positionsWaypoints[kartScript.waypointIndex].InverseTransformPoint(cachedTransform.position);
 
@@ -295,7 +295,7 @@ c = RaceManager.Instance.GetMainCheckPointInfo(aiControlScript.currentWayPoint.g
 							}
 		}else{	
 							if(c.isSubPath){
-								dir = aiControlScript.positionsWaypoints[aiControlScript.waypointIndex].InverseTransformPoint(cachedTransform.position);
+								dir = aiControlScript.positionsWaypoints[aiControlScript.waypointIndex].position - cachedTransform.position;
 							}else{
 								dir = aiControlScript.positionsWaypoints[aiControlScript.waypointIndex].InverseTransformPoint(cachedTransform.position);
 								if(dir.x > 0){
