@@ -622,7 +622,7 @@ public class BaseKart : OptimizedGameObject
             midLap = true;
         }
 
-        if ( typeOfPlayer == "Powerup" )
+        if ( typeOfPlayer == "PowerUp" )
         {
             // CheckPoint Validation
             c = RaceManager.Instance.GetMainCheckPointInfo( currentWayPoint.gameObject );
@@ -1691,7 +1691,7 @@ public class BaseKart : OptimizedGameObject
                 middlePointTravel = false;
                 yPosScript.lerpRate = 0.4f;
                 yPosScript.carYPos = 1;
-                if ( typeOfPlayer == "player" )
+                if ( typeOfPlayer == "Player" )
                 {
                     SoundManager.Instance.ReplaceClip( coheteSound, "Cohete_End_2", false, SoundManager.Instance.lowVolume );
                 }
