@@ -317,8 +317,8 @@ public class AIControl : BaseKart {
 						t = positionsWaypoints[0].transform.position;
 						t.y = t.y + 2;
 						cachedTransform.position = t;
-						if (c.inverseRot){
-							cachedTransform.rotation = Quaternion.LookRotation(-currentWayPoint.transform.forward);
+						if (positionsWaypoints[0].GetComponent<CheckPointInfo>().inverseRot){
+							cachedTransform.rotation = Quaternion.LookRotation(-positionsWaypoints[0].transform.forward);
 						}
 						else{
 							cachedTransform.rotation = positionsWaypoints[0].transform.rotation;

@@ -521,9 +521,9 @@ public class KartControl : BaseKart
                     {
                         spawnPoint = positionsWaypoints[0].transform.position;
                         cachedTransform.position = new Vector3(spawnPoint.x, spawnPoint.y+ 2, spawnPoint.z);
-                        if(cpInfo.inverseRot)
+                        if(positionsWaypoints[0].GetComponent<CheckPointInfo>().inverseRot)
                         {
-                            cachedTransform.rotation = Quaternion.LookRotation(-currentWayPoint.transform.forward);
+                            cachedTransform.rotation = Quaternion.LookRotation(-positionsWaypoints[0].transform.forward);
                         }
                         else
                         {
