@@ -446,6 +446,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     public void PauseSounds()
     {
         FillAudioSourceList();
+        currentAudioSources.RemoveAll(a => !a.isPlaying);
 
         for (int i = 0; i < currentAudioSources.Count; i++)
         {
