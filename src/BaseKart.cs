@@ -1568,6 +1568,7 @@ public class BaseKart : OptimizedGameObject
 
         pelotaHit = NewObjectPoolerScript.current.GetPooledObject( "PelotaExplosion", cachedTransform.TransformPoint( 0, 1, 0 ), cachedTransform.rotation, false, cachedTransform );
         pelotaHit.SetActive( true );
+        NewObjectPoolerScript.current.ReturnPooledObject( pelotaHit, 2.0f );
         yield return new WaitForSeconds( 2 );
 
         isPelota = false;
