@@ -166,7 +166,8 @@ public class ItemTests
 	{
 		using (var game = Started())
 		{
-			// Alone up the left straight, put back halfway so that no wall or kart stops the cake.
+			// Alone up the left straight, then put back before the top road's speed strip: no wall or kart stops the cake, and the
+			// strip leaves its speed be.
 			Park(0, 1, 2, 3, 4);
 			Place(Player, new Vector3(-62, 1, 5), 0);
 			UsePicked(game, PowerUp.Torta);
@@ -178,27 +179,15 @@ public class ItemTests
 			Assert.Equal(Player.transform, pie.transform.parent);
 			Assert.Equal(1.6f, pie.transform.localPosition.y, 2);
 			game.Run("seconds 2");
-			Place(Player, new Vector3(-62, 1, 5), 0);
-			game.Run("seconds 2");
-			Assert.False(Player.isTorta);
-			Assert.False(pie.activeSelf);
-			Assert.Equal(Player.iniMaxSpeed, Player.maxSpeed);
-		}
-	}
-
-	[Fact]
-	public void Torta_KeepsItsSpeedOverASpeedStrip()
-	{
-		using (var game = Started())
-		{
-			// East along the top road, over the speed strip with the pie on.
-			Park(0, 1, 2, 3, 4);
 			Place(Player, new Vector3(-40, 1, 75), 90);
-			UsePicked(game, PowerUp.Torta);
 			game.Run("seconds 1.8");
 			Assert.True(Player.transform.position.x > -15);
 			Assert.True(Player.isTorta);
 			Assert.Equal(40, Player.maxSpeed);
+			game.Run("seconds 0.2");
+			Assert.False(Player.isTorta);
+			Assert.False(pie.activeSelf);
+			Assert.Equal(Player.iniMaxSpeed, Player.maxSpeed);
 		}
 	}
 
