@@ -622,7 +622,7 @@ public class BaseKart : OptimizedGameObject
             midLap = true;
         }
 
-        if ( typeOfPlayer == "Powerup" )
+        if ( typeOfPlayer == "PowerUp" )
         {
             // CheckPoint Validation
             c = RaceManager.Instance.GetMainCheckPointInfo( currentWayPoint.gameObject );
@@ -1014,11 +1014,11 @@ public class BaseKart : OptimizedGameObject
     {
         if ( isAlgodon )
         {
-            yield return null;
+            yield break;
         }
         if ( isTorta )
         {
-            yield return null;
+            yield break;
         }
         if ( isCanica )
         {
@@ -1261,12 +1261,12 @@ public class BaseKart : OptimizedGameObject
 
             if ( isAlgodon )
             {
-                yield return null;
+                yield break;
             }
 
             if ( isCohete )
             {
-                yield return null;
+                yield break;
             }
         }
         ResetValues();
@@ -1329,10 +1329,7 @@ public class BaseKart : OptimizedGameObject
             }
             yield return null;
         }
-        if ( typeOfPlayer == "Player" )
-        {
-            SoundManager.Instance.RemoveSound( algSound );
-        }
+        SoundManager.Instance.RemoveSound( algSound );
         maxSpeed = iniMaxSpeed;
         accelleration = iniAccelleraton;
         turnSpeed = iniTurnSpeed;
@@ -1386,12 +1383,12 @@ public class BaseKart : OptimizedGameObject
             if ( isAlgodon )
             {
                 isCanica = false;
-                yield return null;
+                yield break;
             }
             if ( isCohete )
             {
                 isCanica = false;
-                yield return null;
+                yield break;
             }
         }
 
@@ -1571,6 +1568,7 @@ public class BaseKart : OptimizedGameObject
 
         pelotaHit = NewObjectPoolerScript.current.GetPooledObject( "PelotaExplosion", cachedTransform.TransformPoint( 0, 1, 0 ), cachedTransform.rotation, false, cachedTransform );
         pelotaHit.SetActive( true );
+        NewObjectPoolerScript.current.ReturnPooledObject( pelotaHit, 2.0f );
         yield return new WaitForSeconds( 2 );
 
         isPelota = false;
@@ -1694,7 +1692,7 @@ public class BaseKart : OptimizedGameObject
                 middlePointTravel = false;
                 yPosScript.lerpRate = 0.4f;
                 yPosScript.carYPos = 1;
-                if ( typeOfPlayer == "player" )
+                if ( typeOfPlayer == "Player" )
                 {
                     SoundManager.Instance.ReplaceClip( coheteSound, "Cohete_End_2", false, SoundManager.Instance.lowVolume );
                 }

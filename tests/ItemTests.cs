@@ -68,6 +68,7 @@ public class ItemTests
 			var barrel = Host.Find("Items/Barrel#2");
 			Assert.False(barrel.GetComponent<MeshRenderer>().enabled || barrel.GetComponent<BoxCollider>().enabled);
 			Assert.True(barrel.GetComponentInChildren<ParticleSystem>().isPlaying);
+			var hit = Time.time;
 			Assert.Contains("Tomar_Item_Barril", Playing());
 			game.Run("frames 15");
 			Assert.True(Player.hasPowerUp && Rival(0).hasPowerUp);
@@ -87,6 +88,7 @@ public class ItemTests
 			Assert.False(Host.Find("Items/Barrel#6").GetComponent<MeshRenderer>().enabled);
 			Assert.Equal(item, (PowerUp)Player.powerUp);
 			Assert.Equal(new[] { Reel + "/Mask/" + item + ": (PowerUp " + item + ")" }, game.Show().Split('\n').Where(l => l.StartsWith(Reel + "/Mask/")));
+			game.Run("frames " + Math.Max(0, Mathf.CeilToInt((hit + 5 - Time.time) * 30)));
 			Assert.True(barrel.GetComponent<MeshRenderer>().enabled && barrel.GetComponent<BoxCollider>().enabled);
 		}
 	}
@@ -118,9 +120,19 @@ public class ItemTests
 			Assert.Equal(PowerUp.Corneta, draw(1, 0));
 			Assert.Equal(PowerUp.Pinata, draw(3, 30));
 			Assert.Equal(PowerUp.Pelota, draw(6, 5));
+			// A gap past the farthest distance takes the last place's odds, not those of the last draw.
+			Assert.Equal(PowerUp.Corneta, draw(1, 0));
+			Assert.Equal(PowerUp.Pelota, draw(3, 200));
 			// The reel shows the first item drawn until it is used.
 			game.Run("click " + Reel);
 			Assert.Equal(new[] { Reel + "/Mask/Corneta: (PowerUp Corneta)" }, game.Show().Split('\n').Where(l => l.StartsWith(Reel + "/Mask/")));
+
+			// One roll against the list: the leader's first three slots at a quarter, a quarter and a half.
+			for (var i = 0; i < items.probabilities1.Length; i++) items.probabilities1[i] = new[] { 25, 25, 50 }.ElementAtOrDefault(i);
+			var drawn = Enumerable.Range(0, 400).Select(n => draw(1, 0)).ToList();
+			Assert.InRange(drawn.Count(p => p == PowerUp.Algodon), 70, 130);
+			Assert.InRange(drawn.Count(p => p == PowerUp.Cohete), 70, 130);
+			Assert.InRange(drawn.Count(p => p == PowerUp.Torta), 170, 230);
 		}
 	}
 
@@ -154,7 +166,8 @@ public class ItemTests
 	{
 		using (var game = Started())
 		{
-			// Alone up the left straight, put back halfway so that no wall or kart stops the cake.
+			// Alone up the left straight, then put back before the top road's speed strip: no wall or kart stops the cake, and the
+			// strip leaves its speed be.
 			Park(0, 1, 2, 3, 4);
 			Place(Player, new Vector3(-62, 1, 5), 0);
 			UsePicked(game, PowerUp.Torta);
@@ -166,8 +179,12 @@ public class ItemTests
 			Assert.Equal(Player.transform, pie.transform.parent);
 			Assert.Equal(1.6f, pie.transform.localPosition.y, 2);
 			game.Run("seconds 2");
-			Place(Player, new Vector3(-62, 1, 5), 0);
-			game.Run("seconds 2");
+			Place(Player, new Vector3(-40, 1, 75), 90);
+			game.Run("seconds 1.8");
+			Assert.True(Player.transform.position.x > -15);
+			Assert.True(Player.isTorta);
+			Assert.Equal(40, Player.maxSpeed);
+			game.Run("seconds 0.2");
 			Assert.False(Player.isTorta);
 			Assert.False(pie.activeSelf);
 			Assert.Equal(Player.iniMaxSpeed, Player.maxSpeed);
@@ -210,6 +227,36 @@ public class ItemTests
 			for (var f = 0; f < 60 && rival.driveMode == BaseKart.DriveMode.Slide; f++) game.Run("frames 1");
 			Assert.Equal(BaseKart.DriveMode.Drive, rival.driveMode);
 			Assert.True(rival.speed < 3);
+		}
+	}
+
+	[Fact]
+	public void Canicas_DroppedWithEveryPooledTrapOutStillFallBehindTheKart()
+	{
+		using (var game = Started())
+		{
+			// The player drops marbles along the top road until the pool's ten are all out.
+			Park(0, 1, 2, 3, 4);
+			var pool = NewObjectPoolerScript.current.pooledObjects["canicas"];
+			for (var i = 0; i < pool.Count; i++)
+			{
+				Place(Player, new Vector3(-30 + 8 * i, 1, 55), 90);
+				PowerUpManager.Instance.EnablePowerUp(Player.transform, (int)PowerUp.Canicas, "Player");
+				game.Run("frames 6");
+			}
+			Assert.All(pool, t => Assert.True(t.activeSelf));
+			Place(Player, new Vector3(-40, 1, -55), 270);
+			PowerUpManager.Instance.EnablePowerUp(Player.transform, (int)PowerUp.Canicas, "Player");
+			var trap = pool.Last();
+			Assert.Equal(11, pool.Count);
+			Assert.Equal(Player.transform, trap.transform.parent);
+			Assert.InRange(Player.transform.InverseTransformPoint(trap.transform.position).z, -2.3f, -1.9f);
+			// Driven over, it is marbles like the others.
+			game.Run("frames 6");
+			Place(Player, trap.transform.position + new Vector3(4, 0, 0), 270);
+			game.Run("frames 6");
+			Assert.False(trap.activeSelf);
+			Assert.Equal(BaseKart.DriveMode.Slide, Player.driveMode);
 		}
 	}
 
@@ -280,12 +327,34 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void Pelota_FiredByTheLeaderRunsOnThroughTheEndOfASplitRoad()
+	{
+		using (var game = Started())
+		{
+			// The player leads; the second checkpoint is where a split road joins the main one again, and the ball goes on past it.
+			Park(0, 1, 2, 3, 4);
+			Place(Player, new Vector3(-62, 1, 14), 0);
+			game.Run("frames 4");
+			Assert.Equal(1, Player.rankScript.racePosition);
+			var join = RaceManager.Instance.checkPoints[1];
+			join.GetComponent<CheckPointInfo>().isLastSubPoint = true;
+			UsePicked(game, PowerUp.Pelota);
+			var ball = Out("pelotaQuico").GetComponent<PelotaController>();
+			Assert.Null(ball.objective);
+			Assert.NotSame(join.transform, ball.currentWayPoint);
+			Assert.True(Until(game, () => ball.currentWayPoint == RaceManager.Instance.checkPoints[2].transform, 60));
+		}
+	}
+
+	[Fact]
 	public void Pelota_AimedAtThePlayerShowsTheWarningUntilItHits()
 	{
 		using (var game = Started())
 		{
 			// Florinda right behind the player, the rest out of the way: her ball is for the player.
 			var florinda = Rival(2);
+			var warning = GameObject.Find("HUD/PelotaIndicator").transform;
+			var x = warning.position.x;
 			Park(0, 1, 3, 4);
 			Place(Player, new Vector3(-62, 1, 14), 0);
 			Place(florinda, new Vector3(-66, 1, 5), 0);
@@ -298,6 +367,9 @@ public class ItemTests
 			Assert.Equal(Player.gameObject, ball.objective);
 			game.Run("frames 2");
 			Assert.True(GameObject.Find("HUD/PelotaIndicator").GetComponent<Image>().enabled);
+			// It stands a step to the side the ball comes from.
+			game.Run("frames 2");
+			Assert.InRange(warning.position.x, x - 6, x + 5);
 			for (var f = 0; f < 60 && Player.driveMode != BaseKart.DriveMode.HardHit; f++) game.Run("frames 1");
 			Assert.True(Player.isPelota);
 			Assert.Contains("Pelota2", Playing());
@@ -376,6 +448,10 @@ public class ItemTests
 			Assert.False(rival.hasPowerUp);
 			Assert.True(rival.isAlgodon && rival.algodon.activeSelf);
 			Assert.Equal(42, rival.maxSpeed);
+			Assert.Contains("Algodon2", Playing());
+			game.Run("seconds 5.2");
+			Assert.False(rival.isAlgodon);
+			Assert.DoesNotContain("Algodon2", Playing());
 		}
 	}
 

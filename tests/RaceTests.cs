@@ -109,6 +109,21 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void AtFifteenFramesASecondTheCountdownStillStartsTheRace()
+	{
+		using (var game = Race())
+		{
+			// Frames of 1/15 s from the kart's start on.
+			game.Run("frames 1");
+			Time.timeScale = 2;
+			game.Run("frames 75");
+			Assert.Contains("> Audio: Conteo_Final from SoundEffect", game.Show());
+			Assert.All(RaceManager.Instance.competitors, k => Assert.Equal(BaseKart.DriveMode.Drive, k.GetComponent<BaseKart>().driveMode));
+			Assert.DoesNotContain("HUD/Countdown", game.Show());
+		}
+	}
+
+	[Fact]
 	public void TouchingAHalfOfTheScreenSteersThatWay()
 	{
 		using (var game = Started())
@@ -200,6 +215,22 @@ public class RaceTests
 			Assert.True(Camera.main.transform.Find("Confetti").gameObject.activeSelf);
 			game.Run("click HUD/VictoryView/Panel/Menu", "frames 1");
 			Assert.Equal("Home", game.Host.Scene);
+		}
+	}
+
+	[Fact]
+	public void OffTheGridTheKartsNearerTheLineRankAhead()
+	{
+		using (var game = Race())
+		{
+			// GO: every kart still behind the finish line, on lap 0; the player's place is the front one.
+			game.Run("frames 1");
+			Assert.True(Until(game, () => Player.driveMode == BaseKart.DriveMode.Drive, 150));
+			game.Run("frames 4");
+			var ranks = RaceManager.Instance.rankScripts;
+			Assert.All(ranks, r => Assert.True(r.lap == 0 && r.transform.position.z < 0));
+			Assert.All(ranks, a => Assert.All(ranks, b => Assert.True(a.transform.position.z < b.transform.position.z + 1 || a.racePosition < b.racePosition)));
+			Assert.Contains("HUD/Position: <size=60>1</size>/6", game.Show());
 		}
 	}
 
