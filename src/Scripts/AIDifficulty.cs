@@ -246,8 +246,7 @@ public class AIDifficulty : MonoBehaviour {
 	}
 	
 	float GetDistanceToPlayer() {
-		float dist = playerRankScript.distance - rankScript.distance;
-		return dist;
+		return playerRankScript.distance - rankScript.distance;
 	}
 	
 	float GetDistanceToPlayer(GameObject competitor) {

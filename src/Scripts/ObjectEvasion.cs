@@ -38,7 +38,6 @@ public class ObjectEvasion : MonoBehaviour {
             case "Player":
                 break;
             case "AI":
-                AIControl ao = obstacle.GetComponent<AIControl>();
                 Vector3 rayDir2 = transform.InverseTransformDirection(aiControlScript.dir.normalized * 10);
                 Vector3 rayDir3 = transform.InverseTransformDirection(obstacle.transform.forward * 10);
                 Vector3 relativeDir2 = transform.InverseTransformPoint(obstacle.transform.position);
