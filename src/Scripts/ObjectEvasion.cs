@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class ObjectEvasion : MonoBehaviour {
     AIControl aiControlScript;
@@ -17,7 +16,6 @@ public class ObjectEvasion : MonoBehaviour {
     float obstacleSpeed;
     public bool tempTarget;
     Vector2 intersection;
-    static Dictionary<string, int> mo;
 
     // Use this for initialization
     void Start()
