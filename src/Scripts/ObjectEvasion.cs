@@ -111,6 +111,6 @@ public class ObjectEvasion : MonoBehaviour {
 
     Collider[] FindObstacles()
     {
-            return Physics.OverlapSphere(transform.position, colliderRadius, (int)detectionLayer);
+            return Physics.OverlapSphere(transform.position, colliderRadius, detectionLayer);
     }
 }
