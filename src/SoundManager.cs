@@ -27,7 +27,6 @@ public class SoundManager : MonoSingleton<SoundManager>
     private GameObject voiceSource;
     private GameObject aiRandomVoice;
 
-    private static Dictionary<string, int> my;
     //Sonidos que realiza el jugador
 
     public List<AudioClip> meta2 = new List<AudioClip>();

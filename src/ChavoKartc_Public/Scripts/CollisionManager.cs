@@ -54,9 +54,6 @@ private int punchedIndex;
 private int punchIndex;
 private int collisionIndex;
 
-private static Dictionary<string, int> ms;
-private static Dictionary<string, int> mt;
-private static Dictionary<string, int> mu;
 // Use this for initialization
 void Start () {
 
