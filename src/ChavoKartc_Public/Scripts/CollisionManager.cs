@@ -119,7 +119,7 @@ previousPosition = currentPosition;
 void LateCollisionDetection(){
 dir = currentPosition - previousPosition;
 dir.Normalize();
-Physics.Raycast(previousPosition, dir, out lateHit, Vector3.Distance(previousPosition, currentPosition), (int)collisionMask);
+Physics.Raycast(previousPosition, dir, out lateHit, Vector3.Distance(previousPosition, currentPosition), collisionMask);
 Debug.DrawRay(previousPosition, dir * Vector3.Distance(previousPosition, currentPosition), Color.red, 100);
 if(lateHit.transform != null){
 Debug.Log("Late ray hit :: " + lateHit.transform.name);
