@@ -70,7 +70,7 @@ public class UIVictoryView : UINotificationView
     {
         if (Social.localUser.authenticated)
         {
-            Social.ReportScore((long)ATManager.Instance.StatsValues[(ATStatID)Enum.Parse (typeof(ATStatID), Application.loadedLevelName + "Win")].TotalValue ,LeaderboardID() , null);
+            Social.ReportScore(ATManager.Instance.StatsValues[(ATStatID)Enum.Parse (typeof(ATStatID), Application.loadedLevelName + "Win")].TotalValue ,LeaderboardID() , null);
         }
     }
 

@@ -30,7 +30,7 @@ public class GameDataManager : MonoBehaviour {
 
 	public static int PlayerLevel
 	{
-        get { return (int)_instance.PlayerXP.GetLevel(Data.Xp); }
+        get { return _instance.PlayerXP.GetLevel(Data.Xp); }
 	}
 	
 	public static float PlayerLevelMinXP

@@ -22,7 +22,7 @@ public class ItemSettings : ScriptableObject {
 	{
 		get {
 			if(Type == ItemType.InApp)
-				return Language.Get("ITEM_INAPP_" + (int)0);
+				return Language.Get("ITEM_INAPP_0");
 			else
 				return Language.Get("ITEM_POWERUP_" + (int)PowerUp);
 		}
