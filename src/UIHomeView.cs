@@ -85,14 +85,14 @@ public class UIHomeView : UISceneView
 
 	public void OnQuickRaceClick()
 	{
-		GameDataManager.SelectGameMode(global::UI.GameMode.QuickRace);
+		GameDataManager.SelectGameMode(UI.GameMode.QuickRace);
 
 		Loader.LoadLevel("CharacterSelect");
 	}
 
 	public void OnTournamentClick()
 	{
-		GameDataManager.SelectGameMode(global::UI.GameMode.Tournament);
+		GameDataManager.SelectGameMode(UI.GameMode.Tournament);
 
 		if (GameDataManager.Data.CupProgress.Progress > 0)
 		{
@@ -147,7 +147,7 @@ public class UIHomeView : UISceneView
 	{
 		if (result.code == 1)
 		{
-			var cup = (global::UI.Cup)System.Enum.Parse(typeof(global::UI.Cup), result.data.Key);
+			var cup = (UI.Cup)System.Enum.Parse(typeof(UI.Cup), result.data.Key);
 			GameDataManager.Data.CupsData[cup].PendingServerSync = false;
 		}
 	}
