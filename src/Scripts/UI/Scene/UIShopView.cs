@@ -44,7 +44,7 @@ public class UIShopView : UISceneView, IAPListener
 
     protected override void Initialize()
     {
-        CanvasAudioSource = FindObjectsOfType<Canvas>().Select((Canvas t) => t.GetComponent<AudioSource>()).Where((AudioSource t) => t != null).FirstOrDefault();
+        CanvasAudioSource = FindObjectsOfType<Canvas>().Select(t => t.GetComponent<AudioSource>()).Where(t => t != null).FirstOrDefault();
 
         CoinsText.text = GameDataManager.Data.Coins.ToString();
         PosiclesText.text = GameDataManager.Data.Popsicles.ToString();
