@@ -18,12 +18,10 @@ public class UIShopLifesTabView : UITabView
             TimeLeft = GameDataManager.Data.CurrentCharacterData.NextLife;
             if (TimeLeft != null)
             {
-                Text text = LifesDescriptionText;
-
                 string content = Language.Get("SHOP_LIFES_INSTRUCTIONS_3").Replace("\\n", "\n");
                 string result = string.Format(content, TimeLeft.Value.Minutes, TimeLeft.Value.Seconds);
                 DescriptionText.text = result;
-                text.text = result;
+                LifesDescriptionText.text = result;
             }
         }
         if (GameDataManager.Data.CurrentCharacterData.Lifes > 0)
