@@ -33,7 +33,7 @@ public class FBConnect : MonoBehaviour {
 	
 	void OnPermissionsResult(FBCallbackResult<IList<FBPermission>> result)
 	{
-		if(result.code == 1){
+		if(result.code == FBWrapper.OK){
 			foreach(var perm in result.data)
 			{
 				if(perm.Permission == "publish_actions" && perm.Status == FBPermission.PermissionStatus.Granted)
