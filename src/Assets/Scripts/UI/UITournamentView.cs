@@ -386,7 +386,7 @@ public class UITournamentView : UISceneView
 
                 OponentName.text = Language.Get("TOURNAMENT_MULTI_NAME");
 
-                int average = oponent.Aggregate(0, (total, index) => total += index.Level) / oponent.Count;
+                int average = oponent.Aggregate(0, (total, opo) => total += opo.Level) / oponent.Count;
                 OponentLevel.text = GameDataManager.GetLevelName(average);
 
                 OponentBarrelIcon =
