@@ -1,5 +1,3 @@
-global using FBPermissionStatus = FBPermission.PermissionStatus;
-
 public class FBPermission
 {
     public enum PermissionStatus

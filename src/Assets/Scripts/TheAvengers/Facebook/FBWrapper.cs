@@ -220,7 +220,7 @@ public class FBWrapper
 
                     var permission = new FBPermission(d["permission"].ToString(), 
                         (d["status"].ToString() == "granted" ?
-                            FBPermissionStatus.Granted : FBPermissionStatus.Declined));
+                            FBPermission.PermissionStatus.Granted : FBPermission.PermissionStatus.Declined));
 
                     permissions.Add(permission);
                 }
